@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Data;
 using System.Linq;
 using System.Web;
@@ -40,7 +41,7 @@ namespace wsTintometrico
         {
             get
             {
-                string strConn = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\TINTO_TESTE.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; Server Type=0";
+                string strConn = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
 
                 return strConn;
             }
@@ -381,7 +382,7 @@ namespace wsTintometrico
                 sque.Append(" 0.00000 as QUANT3, 0.00000 as PrecoTot2 , ARQ.CODIGO AS COD, COALESCE(ARQ.PER_COBERTURA, 0) as PER_COBERTURA,");
                 sque.Append(" ARQ.IPI, ARQ.BASE_CONVERSAO, COALESCE(B.COD_MASTER, 0) as COD_PRODUTO, ARQ.CODIGO, ");
                 sque.Append(" ARQ.CUSTO as CustoBase, ARQ.DENSIDADE as DensBase, ");
-                sque.Append(" ARQ.* FROM   ARQEPR, ARQPRO ARQ ");
+                sque.Append(" ARQ.* FROM   ARQPRO ARQ, ARQEPR ");
                 sque.Append(" join ARQPRO B on B.CODIGO = ARQEPR.CODPRO AND B.DILUIDO = ARQEPR.DILUIDO ");
                 sque.Append("       AND B.ORIGEM = ARQEPR.ORIGEM AND B.prg = ARQEPR.prg ");
                 sque.Append(" WHERE ARQ.CODIGO = CODMAT ");

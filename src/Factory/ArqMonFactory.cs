@@ -1,9 +1,9 @@
 using System;
+using System.Configuration;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using FirebirdSql.Data.FirebirdClient;
-using wsTintometrico.Class;
 using wsTintometrico.Interface;
 
 namespace wsTintometrico.Factory
@@ -12,7 +12,7 @@ namespace wsTintometrico.Factory
     {
 
         public List<ArqMon> GetArqMon() {
-            string _connection = "User=SYSDBA;  Password=YOUR_PASSWORD; Database=E:\\Tintometrico\\Base\\TINTO_TESTE.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            string _connection = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
             string _query = "select * from ARQMON ";
             FbConnection _conn = new FbConnection(_connection);
             System.Data.DataSet _ds = new System.Data.DataSet();

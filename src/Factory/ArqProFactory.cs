@@ -1,5 +1,6 @@
 using FirebirdSql.Data.FirebirdClient;
 using System;
+using System.Configuration;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
@@ -18,7 +19,7 @@ namespace wsTintometrico.Factory
         public List<ArqPro> GetArqPro(string sData, string sOrigem)
         {
 
-            String conn01 = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\TINTO_TESTE.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            String conn01 = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
             String selectCommand01 = "select * from ARQPRO where (ORIGEM = @origem) and DTALTEPR >= @data ORDER BY DTALTEPR";
 
             FbConnection sqlCon = new FbConnection(conn01);
@@ -165,7 +166,7 @@ namespace wsTintometrico.Factory
         {
             bool bRetorno = false;
             String sAtualiza = "";
-            String connArquivos = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\ARQUIVOS.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            String connArquivos = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
 
 
@@ -216,7 +217,7 @@ namespace wsTintometrico.Factory
         public List<ArqPro> GetArqProEspec(string sCodigo, string sDiluido, string sOrigem, string sPRG)
         {
 
-            String conn01 = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\TINTO_TESTE.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            String conn01 = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
             String selectCommand01 = "select * from ARQPRO ";
             selectCommand01 += " where CODIGO = @codigo and DILUIDO = @diluido and PRG = @prg and ORIGEM = @origem ";
 
@@ -371,7 +372,7 @@ namespace wsTintometrico.Factory
         public DataSet GetArqProDS(string sData)
         {
 
-            String conn01 = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\TINTO_TESTE.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            String conn01 = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
             String selectCommand01 = "select * from ARQPRO where ORIGEM = 'FMM' and DTALTEPR >= @data ORDER BY DTALTEPR ";
 
             FbConnection sqlCon = new FbConnection(conn01);
@@ -430,7 +431,7 @@ namespace wsTintometrico.Factory
         public DateTime GetArqProDataMax()
         {
 
-            String conn01 = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\TINTO_TESTE.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            String conn01 = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
             String selectCommand01 = "select MAX(DTALTEPR) as UltimaData from ARQPRO  ";
 
             FbConnection sqlCon = new FbConnection(conn01);
@@ -484,7 +485,7 @@ namespace wsTintometrico.Factory
         public ArqProCheckSum GetArqProCheckSum(string sCodigo, string sDiluido, string sOrigem, string sPRG, String sCheckSum)
         {
 
-            String conn01 = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\TINTO_TESTE.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            String conn01 = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
             String selectCommand01 = "select * from ARQPRO where CODIGO = @codigo and DILUIDO = @diluido and ORIGEM = @origem and PRG = @prg ";
 
 
@@ -645,7 +646,7 @@ namespace wsTintometrico.Factory
         public List<ArqProCheckSum> GetArqProCheckSumAll(int iInicial, int iFinal)
         {
 
-            String conn01 = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\TINTO_TESTE.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            String conn01 = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
             String selectCommand01 = "select CODIGO, DILUIDO, ORIGEM, PRG, CHECKSUM from ARQPRO ";
             selectCommand01 += " where exists( select 1 from ARQEPR where ARQPRO.CODIGO = ARQEPR.CODPRO) and  ARQPRO.ORIGEM = 'FMM' order by ARQPRO.CODIGO, ARQPRO.DILUIDO rows @INICIO to @FIM ";
 

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 
 using System.IO;
 using FirebirdSql.Data.FirebirdClient;
@@ -13,11 +14,7 @@ namespace wsTintometrico
         {
             get
             {
-                return "User=SYSDBA;  Password=<DB_PASSWORD>; " +
-                                       "Database=E:\\Tintometrico\\Base\\TINTO_TESTE.FDB; " +
-                                       "DataSource=192.168.0.7;Port=3050; " +
-                                       "Dialect=3; Charset=NONE; " +
-                                       "Connection timeout=30;  MaxPoolSize=100; Pooling=false; Server Type=0";
+                return ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
             }
         }
 
@@ -25,11 +22,7 @@ namespace wsTintometrico
         { 
             get
             {
-                return "User=SYSDBA;  Password=<DB_PASSWORD>; " +
-                                       "Database=E:\\Tintometrico\\Base\\controleacesso.FDB; " +
-                                       "DataSource=192.168.0.7;Port=3050; " +
-                                       "Dialect=3; Charset=NONE; " +
-                                       "Connection timeout=30;  MaxPoolSize=100; Pooling=false; Server Type=0";
+                return ConfigurationManager.ConnectionStrings["controleacesso"].ConnectionString;
             }
         }
 

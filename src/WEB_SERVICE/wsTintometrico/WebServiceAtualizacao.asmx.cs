@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.IO;
 using System.Data;
 using System.Web;
@@ -68,7 +69,7 @@ namespace wsTintometrico
         [WebMethod]
         public DataSet AtualizarARQPRO(DateTime sData)
         {
-            string constring = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\TINTO_TESTE.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            string constring = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
 
             string Query = "select * from ARQPRO where ORIGEM = 'FMM' and DTALTEPR >= @data ";
             FbConnection conDataBase = new FbConnection(constring);
@@ -221,7 +222,7 @@ namespace wsTintometrico
         [WebMethod]
        public  List<ArqPro> GetARQPROParcial(int iValInicial, int iValFinal, string origem)
         {
-             string constring = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\TINTO_TESTE.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+             string constring = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
             string Query = "select * from ARQPRO where ORIGEM = @ORIGEM order by CODIGO rows @INICIO to @FIM ";
             FbConnection conDataBase = new FbConnection(constring);
             DataSet ds = new DataSet();
@@ -341,7 +342,7 @@ namespace wsTintometrico
         [WebMethod]
         public List<Arqepr> GetARQEPRParcial(int iValInicial, int iValFinal)
         {
-               string constring = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\TINTO_TESTE.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+               string constring = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
             
             
             
@@ -478,7 +479,7 @@ namespace wsTintometrico
         [WebMethod]
         public List<Arqepr> GetARQEPR(string sCodigo, string sDiluido,string sPRG)
         {
-            string constring = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\TINTO_TESTE.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            string constring = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
             string Query = "select * from ARQEPR where CODPRO = @CODIGO and DILUIDO = @DILUIDO and PRG = @PRG and ORIGEM = 'FMM' ";
             FbConnection conDataBase = new FbConnection(constring);
             DataSet ds = new DataSet();
@@ -546,7 +547,7 @@ namespace wsTintometrico
         [WebMethod]
         public float GetCountARQPRO()
         {
-            string constring = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\TINTO_TESTE.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            string constring = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
 
             string Query = " select count(*) contador from arqpro pro ";
             Query += " where exists(select 1 from arqepr epr where epr.CODPRO = pro.CODIGO) and pro.ORIGEM = 'FMM' ";
@@ -591,7 +592,7 @@ namespace wsTintometrico
         [WebMethod]
         public float GetCountARQEPR()
         {
-            string constring = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\TINTO_TESTE.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            string constring = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
 
             string Query = "select Count(*) contador from ARQEPR ";
             FbConnection conDataBase = new FbConnection(constring);
@@ -635,7 +636,7 @@ namespace wsTintometrico
         [WebMethod]
         public List<Arqepr> GetARQEPRAll()
         {
-            string constring = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\TINTO_TESTE.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            string constring = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
             string Query = "";
             
             Query = " select first 20 * from ARQEPR where ORIGEM = 'FMM' order by CODPRO, CODMAT, SEQ ";
@@ -695,7 +696,7 @@ namespace wsTintometrico
         {
             List<ArqTrib> listaTrib = new List<ArqTrib>();
 
-            string constring = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\TINTO_TESTE.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            string constring = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
             FbConnection conDataBase = new FbConnection(constring);
 
             try
@@ -706,7 +707,7 @@ namespace wsTintometrico
                 FbCommand cmd = new FbCommand(queryData, conDataBase) { CommandTimeout = 120 };
 
                 SqlConnection sqlConn = new SqlConnection();
-                sqlConn.ConnectionString= ("Data Source=sqlserver.example;Initial Catalog=siga;Persist Security Info=True;User ID=appuser;Password=<password>");
+                sqlConn.ConnectionString= (ConfigurationManager.ConnectionStrings["siga"].ConnectionString);
                 sqlConn.Open();
 
                 queryData =  "  select   ROW_NUMBER() OVER (ORDER BY F7_EST, F7_FILIAL, F7_GRTRIB ) as CODTRIB, ";

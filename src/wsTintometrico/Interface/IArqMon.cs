@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using wsTintometrico.Classes;
 
 namespace wsTintometrico.Interface
 {

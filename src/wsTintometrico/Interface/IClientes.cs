@@ -1,4 +1,3 @@
-using wsTintometrico.Classes;
 using System.Collections.Generic;
 
 namespace wsTintometrico.Interface

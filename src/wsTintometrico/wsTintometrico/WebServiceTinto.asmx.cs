@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
@@ -72,7 +73,7 @@ namespace wsTintometrico
 
         public string stringConnection
         {
-            set { sStringConnection = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\ARQUIVOS.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30;  MaxPoolSize=100; Pooling=false; Server Type=0"; }
+            set { sStringConnection = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString; }
             get { return sStringConnection; }
         }
 
@@ -82,7 +83,7 @@ namespace wsTintometrico
 		[WebMethod]
         public byte[] downloadTintometricoSQLServer()
         {
-            string connectionString = "Data Source=BANCODEDADOS; initial catalog=tintometrico; User Id=app_user; Password=<password>; Connection Timeout=120;";
+            string connectionString = ConfigurationManager.ConnectionStrings["tintometrico"].ConnectionString;
             SqlConnection connection = new SqlConnection(connectionString);
 
             try
@@ -146,7 +147,7 @@ namespace wsTintometrico
 		[WebMethod]
         public byte[] downloadSiscolorSQL()
         {
-            string connectionString = "Data Source=BANCODEDADOS; initial catalog=tintometrico; User Id=app_user; Password=<password>; Connection Timeout=120;";
+            string connectionString = ConfigurationManager.ConnectionStrings["tintometrico"].ConnectionString;
             SqlConnection connection = new SqlConnection(connectionString);
 
             try
@@ -213,7 +214,7 @@ namespace wsTintometrico
         {
 
           
-            string r = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\ARQUIVOS.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30;  MaxPoolSize=100; Pooling=false; Server Type=0";
+            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
             r = this.stringConnection ?? r;
             FbConnection connection = new FbConnection(r);
             
@@ -284,7 +285,7 @@ namespace wsTintometrico
         public byte[] downloadSiscolor()
         {
             
-            string r = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\ARQUIVOS.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
             FbConnection connection = new FbConnection(r);
 
@@ -354,7 +355,7 @@ namespace wsTintometrico
         public byte[] downloadAnyDesk()
         {
             
-            string r = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\ARQUIVOS.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
             FbConnection connection = new FbConnection(r);
 
@@ -426,7 +427,7 @@ namespace wsTintometrico
         public byte[] downloadTeamViewer()
         {
             
-            string r = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\ARQUIVOS.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
             FbConnection connection = new FbConnection(r);
 
@@ -495,7 +496,7 @@ namespace wsTintometrico
         [WebMethod]
         public byte[] downloadInformacaoVersao()
         {
-            string r = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\ARQUIVOS.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
             FbConnection connection = new FbConnection(r);
 
@@ -564,7 +565,7 @@ namespace wsTintometrico
         [WebMethod]
         public byte[] downloadHelpTintometrico()
         {
-            string r = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\ARQUIVOS.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
             FbConnection connection = new FbConnection(r);
 
@@ -633,7 +634,7 @@ namespace wsTintometrico
         public clsArquivos getInfoArquivo(int IdArquivo, string cForma)
         {
             clsArquivos arq = new clsArquivos();
-            string r = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\ARQUIVOS.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
             FbConnection connection = new FbConnection(r);
 
@@ -688,7 +689,7 @@ namespace wsTintometrico
         public byte[] getAnyDesk()
         {
             clsArquivos arq = new clsArquivos();
-            string r = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\ARQUIVOS.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
             FbConnection connection = new FbConnection(r);
 
@@ -738,7 +739,7 @@ namespace wsTintometrico
         public byte[] getTintometrico()
         {
             clsArquivos arq = new clsArquivos();
-            string r = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\ARQUIVOS.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
             FbConnection connection = new FbConnection(r);
 
@@ -787,7 +788,7 @@ namespace wsTintometrico
         public byte[] getUpdTintometrico()
         {
             clsArquivos arq = new clsArquivos();
-            string r = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\ARQUIVOS.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
             FbConnection connection = new FbConnection(r);
 
@@ -836,7 +837,7 @@ namespace wsTintometrico
         public byte[] getTintometricoHtml()
         {
             clsArquivos arq = new clsArquivos();
-            string r = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\ARQUIVOS.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
             FbConnection connection = new FbConnection(r);
 
@@ -885,7 +886,7 @@ namespace wsTintometrico
         public byte[] getEtiquetaPadrao()
         {
             clsArquivos arq = new clsArquivos();
-            string r = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\ARQUIVOS.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
             FbConnection connection = new FbConnection(r);
 
@@ -935,7 +936,7 @@ namespace wsTintometrico
         public byte[] getEtiquetaPaisagem()
         {
             clsArquivos arq = new clsArquivos();
-            string r = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\ARQUIVOS.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
             FbConnection connection = new FbConnection(r);
 
@@ -985,7 +986,7 @@ namespace wsTintometrico
         public byte[] getSisColor()
         {
             clsArquivos arq = new clsArquivos();
-            string r = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\ARQUIVOS.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
             FbConnection connection = new FbConnection(r);
 
@@ -1035,7 +1036,7 @@ namespace wsTintometrico
         public DateTime getTributosDataAlteracao()
         {
             DateTime data = new DateTime();
-            string r = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\TINTO_TESTE.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            string r = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
 
             FbConnection connection = new FbConnection(r);
 
@@ -1068,7 +1069,7 @@ namespace wsTintometrico
         public List<clsTributos> getTributos()
         {
             List<clsTributos> lista = new List<clsTributos>();
-            string r = "User=SYSDBA;  Password=<password>; Database=E:\\Tintometrico\\Base\\TINTO_TESTE.FDB; DataSource=192.168.0.7;Port=3050; Dialect=3; Charset=NONE; Connection timeout=30; MaxPoolSize=100; Pooling=false; Server Type=0";
+            string r = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
 
             FbConnection connection = new FbConnection(r);
 
