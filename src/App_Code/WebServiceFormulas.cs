@@ -136,7 +136,7 @@ namespace wsTintometrico
             }
             catch (FbException fbe)
             {
-                using (StreamWriter File = new StreamWriter(Directory.GetCurrentDirectory() + "\\error.log", true))
+                using (StreamWriter File = new StreamWriter(Path.Combine(Directory.GetCurrentDirectory(), "error.log"), true))
                 {
                     File.WriteLine("<-------- FbException -------->");
                     File.WriteLine(fbe.StackTrace);
@@ -146,7 +146,7 @@ namespace wsTintometrico
             }
             catch (Exception se)
             {
-                using (StreamWriter File = new StreamWriter(Directory.GetCurrentDirectory() + "\\error.log", true))
+                using (StreamWriter File = new StreamWriter(Path.Combine(Directory.GetCurrentDirectory(), "error.log"), true))
                 {
                     File.WriteLine("<-------- Exception -------->");
                     File.WriteLine(se.StackTrace);
