@@ -1,4 +1,4 @@
--- catalogo siga do substituto do SQL Server: tabela de tributos do ERP (SF7010)
+-- catalog siga of the SQL Server stand-in: the ERP's tax table (SF7010)
 CREATE TABLE SF7010 (
   F7_FILIAL NVARCHAR(2) NOT NULL DEFAULT '',
   F7_GRTRIB NVARCHAR(3) NOT NULL DEFAULT '',

@@ -1,4 +1,4 @@
--- catalogo tintometrico do substituto do SQL Server: programas para download
+-- catalog tintometrico of the SQL Server stand-in: program files to download
 CREATE TABLE arquivos (
   codigo INT NOT NULL PRIMARY KEY,
   arquivo IMAGE
