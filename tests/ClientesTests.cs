@@ -33,8 +33,9 @@ namespace wsTintometrico.Tests
             Assert.Equal(("1", "Loja A2", "Empresa Loja A2", "K1", "55"), (Valor(k1, "IDCLIENTE"), Valor(k1, "NOME"), Valor(k1, "EMPRESA"), Valor(k1, "CHAVE"), Valor(k1, "IDPAIS")));
             Assert.Equal("2", Valor(Atualiza("GetClientes", ("sChave", "K2")).Elements().Single(), "IDCLIENTE"));
             Assert.Empty(Atualiza("GetClientes", ("sChave", "NAO-EXISTE")).Elements());
-            Assert.Equal("0", Valor(Atualiza("GetClsCliente"), "IDCLIENTE"));
-            Assert.Null(Atualiza("GetClsCliente").Element(XName.Get("CHAVE", Atualizacao)));
+            var vazio = Atualiza("GetClsCliente");
+            Assert.Equal("0", Valor(vazio, "IDCLIENTE"));
+            Assert.Null(vazio.Element(XName.Get("CHAVE", Atualizacao)));
         }
 
         [Fact]

@@ -34,8 +34,7 @@ namespace wsTintometrico.Tests
         public static XElement Chamar(string servico, string ns, string metodo, (string nome, object valor)[] args)
         {
             XNamespace soap = "http://schemas.xmlsoap.org/soap/envelope/", x = ns;
-            var corpo = new XElement(x + metodo, args.Select(a => a.valor is XElement[] filhos
-                ? new XElement(x + a.nome, filhos) : new XElement(x + a.nome, a.valor)));
+            var corpo = new XElement(x + metodo, args.Select(a => new XElement(x + a.nome, a.valor)));
             var envelope = new XDocument(new XElement(soap + "Envelope", new XElement(soap + "Body", corpo)));
             var pedido = new HttpRequestMessage(HttpMethod.Post, servico + ".asmx")
             {
