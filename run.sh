@@ -15,7 +15,6 @@ command -v fastcgi-mono-server4 >/dev/null || pkgs+=(mono-fastcgi-server4)
 command -v nginx >/dev/null || pkgs+=(nginx-light)
 [ -x /usr/sbin/firebird ] || pkgs+=(firebird3.0-server)
 command -v isql-fb >/dev/null || pkgs+=(firebird3.0-utils)
-command -v python3 >/dev/null || pkgs+=(python3)
 if [ ${#pkgs[@]} -gt 0 ]; then
   apt-get update
   DEBIAN_FRONTEND=noninteractive apt-get install -y "${pkgs[@]}"

@@ -12,7 +12,6 @@ import re
 import socketserver
 import sqlite3
 import struct
-import sys
 import threading
 
 HERE = os.path.dirname(os.path.abspath(__file__))
@@ -54,7 +53,7 @@ def error(msg):
 def column_type(values):
     sample = [v for v in values if v is not None]
     if sample and all(isinstance(v, int) for v in sample):
-        return "int" if all(-2**31 <= v < 2**31 for v in sample) else "bigint"
+        return "int"
     if sample and all(isinstance(v, (int, float)) for v in sample):
         return "float"
     if sample and all(isinstance(v, bytes) for v in sample):
@@ -65,18 +64,16 @@ def column_type(values):
 
 
 TYPE_INFO = {
-    "int": b"\x26\x04", "bigint": b"\x26\x08", "float": b"\x6d\x08", "datetime": b"\x6f\x08",
+    "int": b"\x26\x04", "float": b"\x6d\x08", "datetime": b"\x6f\x08",
     "nvarchar": b"\xe7" + struct.pack("<H", 8000) + COLLATION, "varbinary": b"\xa5\xff\xff",
 }
 
 
 def value(kind, v):
-    if kind in ("int", "bigint", "float", "datetime") and v is None:
+    if kind in ("int", "float", "datetime") and v is None:
         return b"\x00"
     if kind == "int":
         return b"\x04" + struct.pack("<i", v)
-    if kind == "bigint":
-        return b"\x08" + struct.pack("<q", v)
     if kind == "float":
         return b"\x08" + struct.pack("<d", v)
     if kind == "datetime":
@@ -170,8 +167,6 @@ class Handler(socketserver.BaseRequestHandler):
             elif kind == 0x01:  # SQL batch: ALL_HEADERS, then the text
                 headers = struct.unpack_from("<I", data, 0)[0]
                 self.send(run_batch(catalog, data[headers:].decode("utf-16-le")), size)
-            elif kind == 0x06:  # attention
-                self.send(done(0x20), size)
             else:
                 self.send(error("This stand-in runs plain SQL batches only."), size)
 
@@ -183,5 +178,4 @@ class Server(socketserver.ThreadingTCPServer):
 
 if __name__ == "__main__":
     open_catalogs()
-    port = int(sys.argv[1]) if len(sys.argv) > 1 else 1433
-    Server(("127.0.0.1", port), Handler).serve_forever()
+    Server(("127.0.0.1", 1433), Handler).serve_forever()
