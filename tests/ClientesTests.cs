@@ -10,11 +10,11 @@ namespace wsTintometrico.Tests
     {
         public ClientesTests() => Firebird("controleacesso", "delete from CLIENTES_ACESSOS", "delete from CLIENTES");
 
-        private static XElement Cliente(string chave, string nome) => Atualiza("SetClientes", ("cliente", Campos(Atualizacao,
+        private static XElement Cliente(string chave, string nome, string versaoBanco = "1") => Atualiza("SetClientes", ("cliente", Campos(Atualizacao,
             ("IDCLIENTE", 0), ("NOME", nome), ("CNPJ", "123"), ("TELEFONE", "1199"), ("EMAIL1", "a@x"), ("EMAIL2", "b@x"),
             ("IDCIDADE", 5), ("IDPAIS", 55), ("EMPRESA", "Empresa " + nome), ("CHAVE", chave),
             ("DATACADASTRO", "2026-01-01T00:00:00"), ("HORACADASTRO", "PT0S"), ("DATAULTIMOACESSO", "2026-01-01T00:00:00"),
-            ("HORAULTIMOACESSO", "PT0S"), ("OBS", ""), ("VERSAOBANCO", "1"), ("VERSAOAPP", "2"), ("VERSAOTIN", "3"), ("ATUALIZADO", 0))));
+            ("HORAULTIMOACESSO", "PT0S"), ("OBS", ""), ("VERSAOBANCO", versaoBanco), ("VERSAOAPP", "2"), ("VERSAOTIN", "3"), ("ATUALIZADO", 0))));
 
         private static XElement Acesso(string chave, string hd, string local, string data, string hora) =>
             Atualiza("RegistrarAcesso", ("sChave", chave), ("sIdHD", hd), ("sLocal", local), ("sData", data), ("sHora", hora));
@@ -25,7 +25,7 @@ namespace wsTintometrico.Tests
         [Fact]
         public void SetClientes_insere_chave_nova_e_atualiza_a_existente()
         {
-            Assert.Equal("true", Cliente("K1", "Loja A").Value);
+            Assert.Equal("true", SemConexaoAberta(3050, () => Cliente("K1", "Loja A")).Value);
             Assert.Equal("true", Cliente("K2", "Loja B").Value);
             Assert.Equal("true", Cliente("K1", "Loja A2").Value);
 
@@ -54,6 +54,16 @@ namespace wsTintometrico.Tests
             Assert.Equal("2026-02-06", ((System.DateTime)Coluna("CLIENTES_ACESSOS", "DATA_ACESSO", "ID_LOCAL = 'HD1'")).ToString("yyyy-MM-dd"));
             Assert.Equal(new System.TimeSpan(13, 14, 15), Coluna("CLIENTES_ACESSOS", "HORA_ACESSO", "ID_LOCAL = 'HD1'"));
             Assert.Equal(new System.TimeSpan(13, 14, 15), Coluna("CLIENTES", "HORAULTIMOACESSO", "CHAVE = 'K1'"));
+        }
+
+        [Fact]
+        public void Erros_no_cadastro_e_no_acesso_nao_deixam_conexao_aberta()
+        {
+            Cliente("K1", "Loja A");
+            Firebird("controleacesso", "insert into CLIENTES (IDCLIENTE, CHAVE) values (50, 'SEM-FONE')");
+            SemConexaoAberta(3050, () => Assert.ThrowsAny<System.Exception>(() => Atualiza("GetClientes", ("sChave", "SEM-FONE"))));
+            SemConexaoAberta(3050, () => Assert.ThrowsAny<System.Exception>(() => Acesso("K1", "HD1", "Caixa", "02/15/2026", "10:11:12")));
+            SemConexaoAberta(3050, () => Assert.ThrowsAny<System.Exception>(() => Cliente("K1", "Loja A", new string('9', 40))));
         }
 
         [Fact]

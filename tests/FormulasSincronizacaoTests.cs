@@ -52,6 +52,9 @@ namespace wsTintometrico.Tests
             Assert.Equal(new[] { "F1", "F2" }, Codigos(Atualiza("GetARQPRO", ("sData", "01/01/2026"), ("sOrigem", "FMM"))));
             Assert.Equal(new[] { "F1", "F2" }, Coluna(Atualiza("GetARQPRODS", ("sData", "01/01/2026")), "CODIGO"));
             Assert.Equal(new[] { "F1" }, Codigos(Atualiza("GetARQPROespec", ("sCodigo", "F1"), ("sDiluido", ""), ("sOrigem", "FMM"), ("sPRG", "1"))));
+
+            Firebird("ARQUIVOS", "update AGENDA_ATUALIZACAO set ATUALIZA = null");
+            SemConexaoAberta(3050, () => Assert.ThrowsAny<Exception>(() => Atualiza("GetARQPRO", ("sData", "01/01/2026"), ("sOrigem", "FMM"))));
         }
 
         [Fact]

@@ -56,6 +56,20 @@ namespace wsTintometrico.Tests
 
         public static string Valor(XElement e, string nome) => e.Elements().First(c => c.Name.LocalName == nome).Value;
 
+        // conexões abertas (ESTABLISHED) no servidor desta porta: Firebird 3050, substituto do SQL Server 1433
+        public static int Conexoes(int porta) => File.ReadLines("/proc/net/tcp").Skip(1)
+            .Select(l => l.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+            .Count(c => c[1].EndsWith(":" + porta.ToString("X4")) && c[3] == "01");
+
+        // a chamada não pode deixar conexão aberta com o servidor da porta
+        public static T SemConexaoAberta<T>(int porta, Func<T> chamada)
+        {
+            int antes = Conexoes(porta);
+            T resultado = chamada();
+            Assert.True(Conexoes(porta) <= antes, "conexão deixada aberta na porta " + porta);
+            return resultado;
+        }
+
         public static void Firebird(string banco, params string[] comandos)
         {
             using var con = new FbConnection(conexoes[banco]);

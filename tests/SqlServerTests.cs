@@ -9,14 +9,16 @@ namespace wsTintometrico.Tests
     public class SqlServerTests
     {
         [Fact]
-        public void Download_SQL_Server_devolve_o_arquivo_de_codigo_1()
+        public void Downloads_SQL_Server_devolvem_o_arquivo_do_seu_codigo()
         {
             SqlServer("tintometrico", "delete from arquivos",
                 "insert into arquivos (codigo, arquivo) values (1, X'00FF10204142')",
                 "insert into arquivos (codigo, arquivo) values (2, X'99')");
 
             Assert.Equal(new byte[] { 0x00, 0xFF, 0x10, 0x20, 0x41, 0x42 }, Convert.FromBase64String(Tinto("downloadTintometricoSQLServer").Value));
-            Assert.Equal(new byte[] { 0x00, 0xFF, 0x10, 0x20, 0x41, 0x42 }, Convert.FromBase64String(Tinto("downloadSiscolorSQL").Value));
+            // a conexão volta ao pool do SqlClient e serve às chamadas seguintes
+            Assert.Equal(new byte[] { 0x00, 0xFF, 0x10, 0x20, 0x41, 0x42 }, Convert.FromBase64String(SemConexaoAberta(1433, () => Tinto("downloadTintometricoSQLServer")).Value));
+            Assert.Equal(new byte[] { 0x99 }, Convert.FromBase64String(SemConexaoAberta(1433, () => Tinto("downloadSiscolorSQL")).Value));
         }
 
         [Fact]
@@ -36,6 +38,7 @@ namespace wsTintometrico.Tests
             Assert.Equal(("001", "F", "01", "A"), (Valor(sp, "grTrib"), Valor(sp, "tipoCliente"), Valor(sp, "filial"), Valor(sp, "grpCli")));
             Assert.Equal((18.5m, 7m, 30.25m), (decimal.Parse(Valor(sp, "alInterna")), decimal.Parse(Valor(sp, "aliQDST")), decimal.Parse(Valor(sp, "margem"))));
             Assert.InRange(DateTime.Parse(Valor(sp, "dtAlteTrib")), antes, DateTime.Now.AddMinutes(1));
+            Assert.Equal(2, SemConexaoAberta(3050, () => SemConexaoAberta(1433, () => Atualiza("GetARQTRIB"))).Elements().Count());
         }
     }
 }

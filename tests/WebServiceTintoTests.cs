@@ -33,7 +33,7 @@ namespace wsTintometrico.Tests
             foreach (var c in new[] { 1, 2, 3, 4, 5, 6, 25, 26, 99 })
                 Arquivo(c, "conteudo do arquivo " + c);
 
-            var bytes = Convert.FromBase64String(Tinto(metodo).Value);
+            var bytes = Convert.FromBase64String(SemConexaoAberta(3050, () => Tinto(metodo)).Value);
             Assert.Equal("conteudo do arquivo " + codigo, System.Text.Encoding.ASCII.GetString(bytes));
         }
 
@@ -44,7 +44,7 @@ namespace wsTintometrico.Tests
             Arquivo(7, "ABCDEF", 1);
             Arquivo(8, "XY");
 
-            var completo = Tinto("getInfoArquivo", ("IdArquivo", 7), ("cForma", "C"));
+            var completo = SemConexaoAberta(3050, () => Tinto("getInfoArquivo", ("IdArquivo", 7), ("cForma", "C")));
             Assert.Equal("7", Valor(completo, "codigo"));
             Assert.Equal("Nome 7", Valor(completo, "nome"));
             Assert.Equal("prog7.exe", Valor(completo, "nomeExecutavel"));
@@ -68,14 +68,14 @@ namespace wsTintometrico.Tests
                 "insert into ARQTRIB values (1, 'SP', '001', 'F', 18.5, 7, 30.25, '01', 'A', '2026-03-01 08:00:00')",
                 "insert into ARQTRIB values (2, 'RJ', '002', 'J', 20, 4, 10, '02', 'B', '2026-05-02 09:30:00')");
 
-            var tributos = Tinto("getTributos").Elements().ToList();
+            var tributos = SemConexaoAberta(3050, () => Tinto("getTributos")).Elements().ToList();
             Assert.Equal(2, tributos.Count);
             var sp = tributos.Single(t => Valor(t, "estado") == "SP");
             Assert.Equal(("1", "001", "F", "01", "A"), (Valor(sp, "codTrib"), Valor(sp, "grTrib"), Valor(sp, "tipoCliente"), Valor(sp, "filial"), Valor(sp, "grpCli")));
             Assert.Equal((18.5m, 7m, 30.25m), (decimal.Parse(Valor(sp, "alInterna")), decimal.Parse(Valor(sp, "aliQDST")), decimal.Parse(Valor(sp, "margem"))));
             Assert.Equal("2026-03-01T08:00:00", Valor(sp, "dtAlteTrib"));
 
-            Assert.Equal("2026-05-02T09:30:00", Tinto("getTributosDataAlteracao").Value);
+            Assert.Equal("2026-05-02T09:30:00", SemConexaoAberta(3050, () => Tinto("getTributosDataAlteracao")).Value);
         }
     }
 }

@@ -207,7 +207,10 @@ namespace wsTintometrico.Factory
             {
                 throw e;
             }
-            dbArquivos.Close();
+            finally
+            {
+                dbArquivos.Close();
+            }
             dbArquivos.Dispose();
 
             return bRetorno;
@@ -260,7 +263,7 @@ namespace wsTintometrico.Factory
                     Value = sOrigem
                 };
 
-                FbParameter paramPro4 = new FbParameter("@PRG", FbDbType.Date)
+                FbParameter paramPro4 = new FbParameter("@PRG", FbDbType.VarChar)
                 {
                     Value = sPRG
                 };
@@ -529,7 +532,7 @@ namespace wsTintometrico.Factory
                     Value = sOrigem
                 };
 
-                FbParameter paramPro4 = new FbParameter("@prg", FbDbType.Date)
+                FbParameter paramPro4 = new FbParameter("@prg", FbDbType.VarChar)
                 {
                     Value = sPRG
                 };
@@ -581,7 +584,7 @@ namespace wsTintometrico.Factory
                         Value = TabArqPro.origem
                     };
 
-                    paramPro4 = new FbParameter("@PRG", FbDbType.Date)
+                    paramPro4 = new FbParameter("@PRG", FbDbType.VarChar)
                     {
                         Value = TabArqPro.prg
                     };

@@ -50,7 +50,7 @@ namespace wsTintometrico.Factory
 				FbCommand cmd = new FbCommand(sSql, oCon);
 
 				cmd.CommandTimeout = 120;
-				FbParameter pchave = new FbParameter("@chave", FbDbType.Date);
+				FbParameter pchave = new FbParameter("@chave", FbDbType.VarChar);
 				pchave.Value = sChave;
 				cmd.Parameters.Add(pchave);
 
@@ -109,12 +109,14 @@ namespace wsTintometrico.Factory
 				}
 				throw;
 			}
-
-			if (oCon.State == ConnectionState.Open)
+			finally
 			{
-				oCon.Close();
+				if (oCon.State == ConnectionState.Open)
+				{
+					oCon.Close();
+				}
+				oCon.Dispose();
 			}
-			oCon.Dispose();
 
 			return aClienteRetorno;
 		}
@@ -149,7 +151,7 @@ namespace wsTintometrico.Factory
 				FbCommand cmd = new FbCommand(sSql, oCon);
 
 				cmd.CommandTimeout = 120;
-				FbParameter pChave = new FbParameter("@chave", FbDbType.Date);
+				FbParameter pChave = new FbParameter("@chave", FbDbType.VarChar);
 				pChave.Value = sChave;
 				cmd.Parameters.Add(pChave);
 
@@ -376,12 +378,14 @@ namespace wsTintometrico.Factory
 				}
 				throw;
 			}
-
-			if (oCon.State == ConnectionState.Open)
+			finally
 			{
-				oCon.Close();
+				if (oCon.State == ConnectionState.Open)
+				{
+					oCon.Close();
+				}
+				oCon.Dispose();
 			}
-			oCon.Dispose();
 
 			return bRetorno;
 		}
@@ -445,17 +449,17 @@ namespace wsTintometrico.Factory
 				if (sTintometrico != "")
 				{
 					sSqlUpdate = sSqlUpdate + ", VERSAO_TINTOMETRICO = @tintometrico ";
-					da.UpdateCommand.Parameters.Add("@tintometrico", FbDbType.Date, 0, "VERSAO_TINTOMETRICO");
+					da.UpdateCommand.Parameters.Add("@tintometrico", FbDbType.VarChar, 30, "VERSAO_TINTOMETRICO");
 				}
 				if (sBanco != "")
 				{
 					sSqlUpdate = sSqlUpdate + ", VERSAO_BANCO = @banco ";
-					da.UpdateCommand.Parameters.Add("@banco", FbDbType.Time, 0, "VERSAO_BANCO");
+					da.UpdateCommand.Parameters.Add("@banco", FbDbType.VarChar, 30, "VERSAO_BANCO");
 				}
 
 				sSqlUpdate = sSqlUpdate + " WHERE CHAVE = @chave AND ID_LOCAL = @idLocal  ";
 
-				da.UpdateCommand.Parameters.Add("@idLocal", FbDbType.Integer, 0, "ID_LOCAL");
+				da.UpdateCommand.Parameters.Add("@idLocal", FbDbType.VarChar, 30, "ID_LOCAL");
 				da.UpdateCommand.Parameters.Add("@chave", FbDbType.VarChar, 150, "CHAVE");
 
 				da.UpdateCommand.CommandText = sSqlUpdate;
@@ -544,12 +548,12 @@ namespace wsTintometrico.Factory
 				if (sTintometrico != "")
 				{
 					sSqlUpdate = sSqlUpdate + ", VERSAO_TINTOMETRICO = @tintometrico ";
-					da.UpdateCommand.Parameters.Add("@tintometrico", FbDbType.Date, 0, "VERSAO_TINTOMETRICO");
+					da.UpdateCommand.Parameters.Add("@tintometrico", FbDbType.VarChar, 30, "VERSAO_TINTOMETRICO");
 				}
 				if (sBanco != "")
 				{
 					sSqlUpdate = sSqlUpdate + ", VERSAO_BANCO = @banco ";
-					da.UpdateCommand.Parameters.Add("@banco", FbDbType.Time, 0, "VERSAO_BANCO");
+					da.UpdateCommand.Parameters.Add("@banco", FbDbType.VarChar, 30, "VERSAO_BANCO");
 				}
 				if (sSis != "")
 				{
@@ -570,7 +574,7 @@ namespace wsTintometrico.Factory
 				sSqlUpdate = sSqlUpdate + " WHERE CHAVE = @chave AND ID_LOCAL = @idLocal  ";
 
 
-				da.UpdateCommand.Parameters.Add("@idLocal", FbDbType.Integer, 0, "ID_LOCAL");
+				da.UpdateCommand.Parameters.Add("@idLocal", FbDbType.VarChar, 30, "ID_LOCAL");
 				da.UpdateCommand.Parameters.Add("@chave", FbDbType.VarChar, 150, "CHAVE");
 
 				da.UpdateCommand.CommandText = sSqlUpdate;
@@ -696,288 +700,294 @@ namespace wsTintometrico.Factory
 			clsClientes oCliente = new clsClientes();
 			FbConnection oCon = new FbConnection(sSql);
 			oCon.Open();
-
-
-			sSql2 = " select IDCLIENTE from CLIENTES where CHAVE = @CHAVE ";
-
-
-			FbCommand cmd = new FbCommand(sSql2, oCon);
-
-			cmd.CommandTimeout = 120;
-			cmd.Parameters.Add(new FbParameter("@CHAVE", FbDbType.VarChar)
+			try
 			{
-				Size = 150,
-				Value = cliente.CHAVE
-			});
-			FbDataAdapter da = new FbDataAdapter(cmd);
-			FbCommandBuilder cb = new FbCommandBuilder(da);
 
-			DataSet dsRetorno = new DataSet();
-			da.Fill(dsRetorno, "clientes");
-			
-			if (dsRetorno.Tables["clientes"].Rows.Count > 0)
-			{
-				sSql2 = " update CLIENTES set NOME = @NOME, CNPJ = @CNPJ, TELEFONE = @TELEFONE, EMAIL1 = @EMAIL1, ";
-				sSql2 = sSql2 + " IDPAIS = @IDPAIS, EMPRESA = @EMPRESA, DATAULTIMOACESSO = @DATAULTIMOACESSO, ";
-				sSql2 = sSql2 + " HORAULTIMOACESSO = @HORAULTIMOACESSO, OBS = @OBS, VERSAOBANCO = @VERSAOBANCO, VERSAOAPP = @VERSAOAPP, ";
-				sSql2 = sSql2 + " VERSAOTIN = @VERSAOTIN, ATUALIZADO = @ATUALIZADO ";
-				sSql2 = sSql2 + "  where IDCLIENTE = @IDCLIENTE and CHAVE = @CHAVE ";
 
-				cmd = new FbCommand(sSql2, oCon);
+				sSql2 = " select IDCLIENTE from CLIENTES where CHAVE = @CHAVE ";
+
+
+				FbCommand cmd = new FbCommand(sSql2, oCon);
+
 				cmd.CommandTimeout = 120;
-
-				FbParameter pIDCLIENTE = new FbParameter("@IDCLIENTE", FbDbType.Integer)
-				{
-					Value = dsRetorno.Tables["clientes"].Rows[0]["IDCLIENTE"]
-				};
-				FbParameter pCHAVE = new FbParameter("@CHAVE", FbDbType.VarChar)
+				cmd.Parameters.Add(new FbParameter("@CHAVE", FbDbType.VarChar)
 				{
 					Size = 150,
 					Value = cliente.CHAVE
-				};
-				FbParameter NOME = new FbParameter("@NOME", FbDbType.VarChar)
-				{
-					Size = 150,
-					Value = cliente.NOME
-				};
-				FbParameter CNPJ = new FbParameter("@CNPJ", FbDbType.VarChar)
-				{
-					Size = 20,
-					Value = cliente.CNPJ
-				};
+				});
+				FbDataAdapter da = new FbDataAdapter(cmd);
+				FbCommandBuilder cb = new FbCommandBuilder(da);
 
-				FbParameter TELEFONE = new FbParameter("@TELEFONE", FbDbType.VarChar)
-				{
-					Size = 25,
-					Value = cliente.TELEFONE,
-				};
-
-				FbParameter EMAIL1 = new FbParameter("@EMAIL1", FbDbType.VarChar)
-				{
-					Size = 150,
-					Value = cliente.EMAIL1,
-				};
-
-				FbParameter IDPAIS = new FbParameter("@IDPAIS", FbDbType.Integer)
-				{
-					Value = cliente.IDPAIS,
-				};
-
-				FbParameter EMPRESA = new FbParameter("@EMPRESA", FbDbType.VarChar)
-				{
-					Size = 150,
-					Value = cliente.EMPRESA,
-				};
-
-				FbParameter DATACADASTRO = new FbParameter("@DATACADASTRO", FbDbType.Date)
-				{
-					Value = DateTime.Now,
-				};
-
-				FbParameter DATAULTIMOACESSO = new FbParameter("@DATAULTIMOACESSO", FbDbType.Date)
-				{
-					Value = DateTime.Now,
-				};
-
-				FbParameter HORAULTIMOACESSO = new FbParameter("@HORAULTIMOACESSO", FbDbType.Time)
-				{
-					Value = new TimeSpan(DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second),
-				};
-
-				FbParameter OBS = new FbParameter("@OBS", FbDbType.VarChar)
-				{
-					Size = 150,
-					Value = "",
-				};
-
-				FbParameter VERSAOBANCO = new FbParameter("@VERSAOBANCO", FbDbType.VarChar)
-				{
-					Value = cliente.VERSAOBANCO,
-				};
-
-				FbParameter VERSAOAPP = new FbParameter("@VERSAOAPP", FbDbType.VarChar)
-				{
-					Value = cliente.VERSAOAPP,
-				};
-
-				FbParameter VERSAOTIN = new FbParameter("@VERSAOTIN", FbDbType.VarChar)
-				{
-					Value = cliente.VERSAOTIN,
-				};
-
-				FbParameter ATUALIZADO = new FbParameter("@ATUALIZADO", FbDbType.VarChar)
-				{
-					Value = 0,
-				};
-
-				cmd.Parameters.Add(pIDCLIENTE);
-				cmd.Parameters.Add(pCHAVE);
-				cmd.Parameters.Add(NOME);
-				cmd.Parameters.Add(CNPJ);
-				cmd.Parameters.Add(TELEFONE);
-				cmd.Parameters.Add(EMAIL1);
-				cmd.Parameters.Add(IDPAIS);
-				cmd.Parameters.Add(EMPRESA);
-				cmd.Parameters.Add(DATAULTIMOACESSO);
-				cmd.Parameters.Add(HORAULTIMOACESSO);
-				cmd.Parameters.Add(OBS);
-				cmd.Parameters.Add(VERSAOBANCO);
-				cmd.Parameters.Add(VERSAOAPP);
-				cmd.Parameters.Add(VERSAOTIN);
-				cmd.Parameters.Add(ATUALIZADO);
-
-				cmd.ExecuteNonQuery();
-			}
-			else
-			{
-				sSql2 = " SELECT MAX(IDCLIENTE) AS COD FROM CLIENTES ";
-
-				cmd = new FbCommand(sSql2, oCon);
-
-				cmd.CommandTimeout = 120;
-				da = new FbDataAdapter(cmd);
-				cb = new FbCommandBuilder(da);
-
-				dsRetorno = new DataSet();
+				DataSet dsRetorno = new DataSet();
 				da.Fill(dsRetorno, "clientes");
-
-				if (dsRetorno.Tables["clientes"].Rows.Count > 0 && dsRetorno.Tables["clientes"].Rows[0]["COD"] != DBNull.Value)
+			
+				if (dsRetorno.Tables["clientes"].Rows.Count > 0)
 				{
-					iMaxId = (int)dsRetorno.Tables["clientes"].Rows[0]["COD"] + 1;
+					sSql2 = " update CLIENTES set NOME = @NOME, CNPJ = @CNPJ, TELEFONE = @TELEFONE, EMAIL1 = @EMAIL1, ";
+					sSql2 = sSql2 + " IDPAIS = @IDPAIS, EMPRESA = @EMPRESA, DATAULTIMOACESSO = @DATAULTIMOACESSO, ";
+					sSql2 = sSql2 + " HORAULTIMOACESSO = @HORAULTIMOACESSO, OBS = @OBS, VERSAOBANCO = @VERSAOBANCO, VERSAOAPP = @VERSAOAPP, ";
+					sSql2 = sSql2 + " VERSAOTIN = @VERSAOTIN, ATUALIZADO = @ATUALIZADO ";
+					sSql2 = sSql2 + "  where IDCLIENTE = @IDCLIENTE and CHAVE = @CHAVE ";
+
+					cmd = new FbCommand(sSql2, oCon);
+					cmd.CommandTimeout = 120;
+
+					FbParameter pIDCLIENTE = new FbParameter("@IDCLIENTE", FbDbType.Integer)
+					{
+						Value = dsRetorno.Tables["clientes"].Rows[0]["IDCLIENTE"]
+					};
+					FbParameter pCHAVE = new FbParameter("@CHAVE", FbDbType.VarChar)
+					{
+						Size = 150,
+						Value = cliente.CHAVE
+					};
+					FbParameter NOME = new FbParameter("@NOME", FbDbType.VarChar)
+					{
+						Size = 150,
+						Value = cliente.NOME
+					};
+					FbParameter CNPJ = new FbParameter("@CNPJ", FbDbType.VarChar)
+					{
+						Size = 20,
+						Value = cliente.CNPJ
+					};
+
+					FbParameter TELEFONE = new FbParameter("@TELEFONE", FbDbType.VarChar)
+					{
+						Size = 25,
+						Value = cliente.TELEFONE,
+					};
+
+					FbParameter EMAIL1 = new FbParameter("@EMAIL1", FbDbType.VarChar)
+					{
+						Size = 150,
+						Value = cliente.EMAIL1,
+					};
+
+					FbParameter IDPAIS = new FbParameter("@IDPAIS", FbDbType.Integer)
+					{
+						Value = cliente.IDPAIS,
+					};
+
+					FbParameter EMPRESA = new FbParameter("@EMPRESA", FbDbType.VarChar)
+					{
+						Size = 150,
+						Value = cliente.EMPRESA,
+					};
+
+					FbParameter DATACADASTRO = new FbParameter("@DATACADASTRO", FbDbType.Date)
+					{
+						Value = DateTime.Now,
+					};
+
+					FbParameter DATAULTIMOACESSO = new FbParameter("@DATAULTIMOACESSO", FbDbType.Date)
+					{
+						Value = DateTime.Now,
+					};
+
+					FbParameter HORAULTIMOACESSO = new FbParameter("@HORAULTIMOACESSO", FbDbType.Time)
+					{
+						Value = new TimeSpan(DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second),
+					};
+
+					FbParameter OBS = new FbParameter("@OBS", FbDbType.VarChar)
+					{
+						Size = 150,
+						Value = "",
+					};
+
+					FbParameter VERSAOBANCO = new FbParameter("@VERSAOBANCO", FbDbType.VarChar)
+					{
+						Value = cliente.VERSAOBANCO,
+					};
+
+					FbParameter VERSAOAPP = new FbParameter("@VERSAOAPP", FbDbType.VarChar)
+					{
+						Value = cliente.VERSAOAPP,
+					};
+
+					FbParameter VERSAOTIN = new FbParameter("@VERSAOTIN", FbDbType.VarChar)
+					{
+						Value = cliente.VERSAOTIN,
+					};
+
+					FbParameter ATUALIZADO = new FbParameter("@ATUALIZADO", FbDbType.VarChar)
+					{
+						Value = 0,
+					};
+
+					cmd.Parameters.Add(pIDCLIENTE);
+					cmd.Parameters.Add(pCHAVE);
+					cmd.Parameters.Add(NOME);
+					cmd.Parameters.Add(CNPJ);
+					cmd.Parameters.Add(TELEFONE);
+					cmd.Parameters.Add(EMAIL1);
+					cmd.Parameters.Add(IDPAIS);
+					cmd.Parameters.Add(EMPRESA);
+					cmd.Parameters.Add(DATAULTIMOACESSO);
+					cmd.Parameters.Add(HORAULTIMOACESSO);
+					cmd.Parameters.Add(OBS);
+					cmd.Parameters.Add(VERSAOBANCO);
+					cmd.Parameters.Add(VERSAOAPP);
+					cmd.Parameters.Add(VERSAOTIN);
+					cmd.Parameters.Add(ATUALIZADO);
+
+					cmd.ExecuteNonQuery();
 				}
+				else
+				{
+					sSql2 = " SELECT MAX(IDCLIENTE) AS COD FROM CLIENTES ";
 
-				sSql2 = " insert into CLIENTES (IDCLIENTE, NOME, CNPJ, TELEFONE, EMAIL1, EMAIL2, IDCIDADE, IDPAIS, ";
-				sSql2 = sSql2 + " EMPRESA, CHAVE, DATACADASTRO, HORACADASTRO, DATAULTIMOACESSO, HORAULTIMOACESSO, OBS, ";
-				sSql2 = sSql2 + " VERSAOBANCO, VERSAOAPP, VERSAOTIN, ATUALIZADO ) ";
-				sSql2 = sSql2 + " values ";
-				sSql2 = sSql2 + " ( @IDCLIENTE, @NOME, @CNPJ, @TELEFONE, @EMAIL1, @EMAIL2, @IDCIDADE, @IDPAIS, ";
-				sSql2 = sSql2 + " @EMPRESA, @CHAVE, @DATACADASTRO, @HORACADASTRO, @DATAULTIMOACESSO, @HORAULTIMOACESSO, @OBS, ";
-				sSql2 = sSql2 + " @VERSAOBANCO, @VERSAOAPP, @VERSAOTIN, @ATUALIZADO) ";
+					cmd = new FbCommand(sSql2, oCon);
 
-				oCon = new FbConnection(sSql);
-				oCon.Open();
+					cmd.CommandTimeout = 120;
+					da = new FbDataAdapter(cmd);
+					cb = new FbCommandBuilder(da);
 
-				cmd = new FbCommand(sSql2, oCon);
+					dsRetorno = new DataSet();
+					da.Fill(dsRetorno, "clientes");
 
-				cmd.CommandTimeout = 120;
-				FbParameter pIDCLIENTE = new FbParameter("@IDCLIENTE", FbDbType.Integer)
-				{
-					Value = iMaxId,
-				};
-				FbParameter NOME = new FbParameter("@NOME", FbDbType.VarChar)
-				{
-					Size = 150,
-					Value = cliente.NOME,
-				};
-				FbParameter CNPJ = new FbParameter("@CNPJ", FbDbType.VarChar)
-				{
-					Size = 20,
-					Value = cliente.CNPJ,
-				};
-				FbParameter TELEFONE = new FbParameter("@TELEFONE", FbDbType.VarChar)
-				{
-					Size = 25,
-					Value = cliente.TELEFONE,
-				};
-				FbParameter EMAIL1 = new FbParameter("@EMAIL1", FbDbType.VarChar)
-				{
-					Size = 150,
-					Value = cliente.EMAIL1,
-				};
-				FbParameter EMAIL2 = new FbParameter("@EMAIL2", FbDbType.VarChar)
-				{
-					Size = 150,
-					Value = cliente.EMAIL2,
-				};
-				FbParameter IDCIDADE = new FbParameter("@IDCIDADE", FbDbType.Integer)
-				{
-					Value = cliente.IDCIDADE,
-				};
-				FbParameter IDPAIS = new FbParameter("@IDPAIS", FbDbType.Integer)
-				{
-					Value = cliente.IDPAIS,
-				};
-				FbParameter EMPRESA = new FbParameter("@EMPRESA", FbDbType.VarChar)
-				{
-					Size = 150,
-					Value = cliente.EMPRESA,
-				};
-				FbParameter CHAVE = new FbParameter("@CHAVE", FbDbType.VarChar)
-				{
-					Size = 150,
-					Value = cliente.CHAVE,
-				};
-				FbParameter DATACADASTRO = new FbParameter("@DATACADASTRO", FbDbType.Date)
-				{
-					Value = DateTime.Now,
-				};
-				FbParameter HORACADASTRO = new FbParameter("@HORACADASTRO", FbDbType.Time)
-				{
-					Value = new TimeSpan(DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second),
-				};
+					if (dsRetorno.Tables["clientes"].Rows.Count > 0 && dsRetorno.Tables["clientes"].Rows[0]["COD"] != DBNull.Value)
+					{
+						iMaxId = (int)dsRetorno.Tables["clientes"].Rows[0]["COD"] + 1;
+					}
 
-				FbParameter pDATAULTIMOACESSO = new FbParameter("@DATAULTIMOACESSO", FbDbType.Date)
-				{
-					Value = DateTime.Now,
-				};
+					sSql2 = " insert into CLIENTES (IDCLIENTE, NOME, CNPJ, TELEFONE, EMAIL1, EMAIL2, IDCIDADE, IDPAIS, ";
+					sSql2 = sSql2 + " EMPRESA, CHAVE, DATACADASTRO, HORACADASTRO, DATAULTIMOACESSO, HORAULTIMOACESSO, OBS, ";
+					sSql2 = sSql2 + " VERSAOBANCO, VERSAOAPP, VERSAOTIN, ATUALIZADO ) ";
+					sSql2 = sSql2 + " values ";
+					sSql2 = sSql2 + " ( @IDCLIENTE, @NOME, @CNPJ, @TELEFONE, @EMAIL1, @EMAIL2, @IDCIDADE, @IDPAIS, ";
+					sSql2 = sSql2 + " @EMPRESA, @CHAVE, @DATACADASTRO, @HORACADASTRO, @DATAULTIMOACESSO, @HORAULTIMOACESSO, @OBS, ";
+					sSql2 = sSql2 + " @VERSAOBANCO, @VERSAOAPP, @VERSAOTIN, @ATUALIZADO) ";
 
-				FbParameter pHORAULTIMOACESSO = new FbParameter("@HORAULTIMOACESSO", FbDbType.Time)
-				{
-					Value = new TimeSpan(DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second),
-				};
-				FbParameter pOBS = new FbParameter("@OBS", FbDbType.VarChar)
-				{
-					Size = 150,
-					Value = "",
-				};
+					oCon.Close();
+					oCon = new FbConnection(sSql);
+					oCon.Open();
 
-				FbParameter pVERSAOBANCO = new FbParameter("@VERSAOBANCO", FbDbType.VarChar)
-				{
-					Value = cliente.VERSAOBANCO,
-				};
+					cmd = new FbCommand(sSql2, oCon);
 
-				FbParameter pVERSAOAPP = new FbParameter("@VERSAOAPP", FbDbType.VarChar)
-				{
-					Value = cliente.VERSAOAPP,
-				};
+					cmd.CommandTimeout = 120;
+					FbParameter pIDCLIENTE = new FbParameter("@IDCLIENTE", FbDbType.Integer)
+					{
+						Value = iMaxId,
+					};
+					FbParameter NOME = new FbParameter("@NOME", FbDbType.VarChar)
+					{
+						Size = 150,
+						Value = cliente.NOME,
+					};
+					FbParameter CNPJ = new FbParameter("@CNPJ", FbDbType.VarChar)
+					{
+						Size = 20,
+						Value = cliente.CNPJ,
+					};
+					FbParameter TELEFONE = new FbParameter("@TELEFONE", FbDbType.VarChar)
+					{
+						Size = 25,
+						Value = cliente.TELEFONE,
+					};
+					FbParameter EMAIL1 = new FbParameter("@EMAIL1", FbDbType.VarChar)
+					{
+						Size = 150,
+						Value = cliente.EMAIL1,
+					};
+					FbParameter EMAIL2 = new FbParameter("@EMAIL2", FbDbType.VarChar)
+					{
+						Size = 150,
+						Value = cliente.EMAIL2,
+					};
+					FbParameter IDCIDADE = new FbParameter("@IDCIDADE", FbDbType.Integer)
+					{
+						Value = cliente.IDCIDADE,
+					};
+					FbParameter IDPAIS = new FbParameter("@IDPAIS", FbDbType.Integer)
+					{
+						Value = cliente.IDPAIS,
+					};
+					FbParameter EMPRESA = new FbParameter("@EMPRESA", FbDbType.VarChar)
+					{
+						Size = 150,
+						Value = cliente.EMPRESA,
+					};
+					FbParameter CHAVE = new FbParameter("@CHAVE", FbDbType.VarChar)
+					{
+						Size = 150,
+						Value = cliente.CHAVE,
+					};
+					FbParameter DATACADASTRO = new FbParameter("@DATACADASTRO", FbDbType.Date)
+					{
+						Value = DateTime.Now,
+					};
+					FbParameter HORACADASTRO = new FbParameter("@HORACADASTRO", FbDbType.Time)
+					{
+						Value = new TimeSpan(DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second),
+					};
 
-				FbParameter pVERSAOTIN = new FbParameter("@VERSAOTIN", FbDbType.VarChar)
-				{
-					Value = cliente.VERSAOTIN,
-				};
+					FbParameter pDATAULTIMOACESSO = new FbParameter("@DATAULTIMOACESSO", FbDbType.Date)
+					{
+						Value = DateTime.Now,
+					};
 
-				FbParameter pATUALIZADO = new FbParameter("@ATUALIZADO", FbDbType.VarChar)
-				{
-					Value = 0
-				};
+					FbParameter pHORAULTIMOACESSO = new FbParameter("@HORAULTIMOACESSO", FbDbType.Time)
+					{
+						Value = new TimeSpan(DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second),
+					};
+					FbParameter pOBS = new FbParameter("@OBS", FbDbType.VarChar)
+					{
+						Size = 150,
+						Value = "",
+					};
 
-				cmd.Parameters.Add(pIDCLIENTE);
-				cmd.Parameters.Add(NOME);
-				cmd.Parameters.Add(CNPJ);
-				cmd.Parameters.Add(TELEFONE);
-				cmd.Parameters.Add(EMAIL1);
-				cmd.Parameters.Add(EMAIL2);
-				cmd.Parameters.Add(IDCIDADE);
-				cmd.Parameters.Add(IDPAIS);
-				cmd.Parameters.Add(EMPRESA);
-				cmd.Parameters.Add(CHAVE);
-				cmd.Parameters.Add(DATACADASTRO);
-				cmd.Parameters.Add(HORACADASTRO);
-				cmd.Parameters.Add(pDATAULTIMOACESSO);
-				cmd.Parameters.Add(pHORAULTIMOACESSO);
-				cmd.Parameters.Add(pOBS);
-				cmd.Parameters.Add(pVERSAOBANCO);
-				cmd.Parameters.Add(pVERSAOAPP);
-				cmd.Parameters.Add(pVERSAOTIN);
-				cmd.Parameters.Add(pATUALIZADO);
-				cmd.ExecuteNonQuery();
+					FbParameter pVERSAOBANCO = new FbParameter("@VERSAOBANCO", FbDbType.VarChar)
+					{
+						Value = cliente.VERSAOBANCO,
+					};
+
+					FbParameter pVERSAOAPP = new FbParameter("@VERSAOAPP", FbDbType.VarChar)
+					{
+						Value = cliente.VERSAOAPP,
+					};
+
+					FbParameter pVERSAOTIN = new FbParameter("@VERSAOTIN", FbDbType.VarChar)
+					{
+						Value = cliente.VERSAOTIN,
+					};
+
+					FbParameter pATUALIZADO = new FbParameter("@ATUALIZADO", FbDbType.VarChar)
+					{
+						Value = 0
+					};
+
+					cmd.Parameters.Add(pIDCLIENTE);
+					cmd.Parameters.Add(NOME);
+					cmd.Parameters.Add(CNPJ);
+					cmd.Parameters.Add(TELEFONE);
+					cmd.Parameters.Add(EMAIL1);
+					cmd.Parameters.Add(EMAIL2);
+					cmd.Parameters.Add(IDCIDADE);
+					cmd.Parameters.Add(IDPAIS);
+					cmd.Parameters.Add(EMPRESA);
+					cmd.Parameters.Add(CHAVE);
+					cmd.Parameters.Add(DATACADASTRO);
+					cmd.Parameters.Add(HORACADASTRO);
+					cmd.Parameters.Add(pDATAULTIMOACESSO);
+					cmd.Parameters.Add(pHORAULTIMOACESSO);
+					cmd.Parameters.Add(pOBS);
+					cmd.Parameters.Add(pVERSAOBANCO);
+					cmd.Parameters.Add(pVERSAOAPP);
+					cmd.Parameters.Add(pVERSAOTIN);
+					cmd.Parameters.Add(pATUALIZADO);
+					cmd.ExecuteNonQuery();
+				}
 			}
-
-			if (oCon.State == ConnectionState.Open)
+			finally
 			{
-				oCon.Close();
+				if (oCon.State == ConnectionState.Open)
+				{
+					oCon.Close();
+				}
+				oCon.Dispose();
 			}
-			oCon.Dispose();
 
 			return true;
 		}

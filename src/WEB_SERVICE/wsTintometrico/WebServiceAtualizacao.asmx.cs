@@ -698,6 +698,7 @@ namespace wsTintometrico
 
             string constring = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
             FbConnection conDataBase = new FbConnection(constring);
+            SqlConnection sqlConn = new SqlConnection();
 
             try
             {
@@ -706,7 +707,6 @@ namespace wsTintometrico
                 string queryData = "select * from ARQTRIB ";
                 FbCommand cmd = new FbCommand(queryData, conDataBase) { CommandTimeout = 120 };
 
-                SqlConnection sqlConn = new SqlConnection();
                 sqlConn.ConnectionString= (ConfigurationManager.ConnectionStrings["siga"].ConnectionString);
                 sqlConn.Open();
 
@@ -746,6 +746,13 @@ namespace wsTintometrico
             {
                 throw ex;
             }
+            finally
+            {
+                sqlConn.Close();
+                conDataBase.Close();
+            }
+            sqlConn.Dispose();
+            conDataBase.Dispose();
             return listaTrib;
         }
         #endregion

@@ -141,6 +141,11 @@ namespace wsTintometrico
             }
 
 
+            if (connection.State == ConnectionState.Open)
+            {
+                connection.Close();
+            }
+            connection.Dispose();
             return bytArq;
         }
 		
@@ -161,7 +166,7 @@ namespace wsTintometrico
             }
             try
             {
-                string sSql = "select arquivo from arquivos where codigo = 1 ";
+                string sSql = "select arquivo from arquivos where codigo = 2 ";
                 SqlCommand command = new SqlCommand(sSql, connection);
                 command.CommandTimeout = 120;
                 SqlDataAdapter adapter = new SqlDataAdapter(command);
@@ -205,6 +210,11 @@ namespace wsTintometrico
             }
 
 
+            if (connection.State == ConnectionState.Open)
+            {
+                connection.Close();
+            }
+            connection.Dispose();
             return bytArq;
         }
         
@@ -682,6 +692,11 @@ namespace wsTintometrico
 
                     throw fbe;
                 }
+                finally
+                {
+                    connection.Close();
+                }
+            connection.Dispose();
             return arq;
         }
         
@@ -731,6 +746,11 @@ namespace wsTintometrico
 
                     throw fbe;
                 }
+                finally
+                {
+                    connection.Close();
+                }
+            connection.Dispose();
 
             return arq.arquivos;
         }
@@ -781,6 +801,11 @@ namespace wsTintometrico
 
                     throw fbe;
                 }
+                finally
+                {
+                    connection.Close();
+                }
+            connection.Dispose();
             return arq.arquivos;
         }
         
@@ -830,6 +855,11 @@ namespace wsTintometrico
 
                     throw fbe;
                 }
+                finally
+                {
+                    connection.Close();
+                }
+            connection.Dispose();
             return arq.arquivos;
         }
         
@@ -879,6 +909,11 @@ namespace wsTintometrico
 
                     throw fbe;
                 }
+                finally
+                {
+                    connection.Close();
+                }
+            connection.Dispose();
             return arq.arquivos;
         }
         
@@ -928,6 +963,11 @@ namespace wsTintometrico
 
                 throw fbe;
             }
+            finally
+            {
+                connection.Close();
+            }
+            connection.Dispose();
 
             return arq.arquivos;
         }
@@ -978,6 +1018,11 @@ namespace wsTintometrico
 
                 throw fbe;
             }
+            finally
+            {
+                connection.Close();
+            }
+            connection.Dispose();
             return arq.arquivos;
         }
 
@@ -1028,6 +1073,11 @@ namespace wsTintometrico
 
                     throw fbe;
                 }
+                finally
+                {
+                    connection.Close();
+                }
+            connection.Dispose();
 
             return arq.arquivos;
         }
@@ -1062,6 +1112,11 @@ namespace wsTintometrico
 
                 throw fbe;
             }
+            finally
+            {
+                connection.Close();
+            }
+            connection.Dispose();
             return data;
         }
 
@@ -1111,6 +1166,11 @@ namespace wsTintometrico
 
                 throw fbe;
             }
+            finally
+            {
+                connection.Close();
+            }
+            connection.Dispose();
             return lista;
         }
     }
