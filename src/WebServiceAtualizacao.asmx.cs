@@ -206,7 +206,7 @@ namespace wsTintometrico
         }
         #endregion
 
-        #region ARQPRO
+        #region clientes
         [WebMethod]
         public bool SetClientes(clsClientes cliente)
         {
@@ -350,7 +350,7 @@ namespace wsTintometrico
             FbConnection conDataBase = new FbConnection(constring);
             DataSet ds = new DataSet();
             List<Arqepr> oLista = new List<Arqepr>();
-            Arqepr oClsArqPro = new Arqepr();
+            Arqepr oClsArqepr = new Arqepr();
             try
             {
                 conDataBase.Open();
@@ -367,7 +367,7 @@ namespace wsTintometrico
                     for (int i = 0; i < ds.Tables["arqepr"].Rows.Count; i++)
                     {
 
-                        oClsArqPro = new Arqepr
+                        oClsArqepr = new Arqepr
                         {
                             codpro = ds.Tables["arqepr"].Rows[i]["CODPRO"].ToString(),
                             diluido = ds.Tables["arqepr"].Rows[i]["DILUIDO"].ToString(),
@@ -377,7 +377,7 @@ namespace wsTintometrico
                             quant = float.Parse("0"),
                             prg = ""
                         };
-                        oLista.Add(oClsArqPro);
+                        oLista.Add(oClsArqepr);
                     }
 
                 }

@@ -59,7 +59,7 @@ namespace wsTintometrico
             set { sErrorStackTrace = value; }
         }
 
-        public byte[] arrAquivo
+        public byte[] arrArquivo
         {
             set { bytArq = value; }
             get { return bytArq; }
@@ -224,9 +224,9 @@ namespace wsTintometrico
         {
 
           
-            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
-            r = this.stringConnection ?? r;
-            FbConnection connection = new FbConnection(r);
+            string connectionString = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
+            connectionString = this.stringConnection ?? connectionString;
+            FbConnection connection = new FbConnection(connectionString);
             
             try
             {
@@ -295,9 +295,9 @@ namespace wsTintometrico
         public byte[] downloadSiscolor()
         {
             
-            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
+            string connectionString = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
-            FbConnection connection = new FbConnection(r);
+            FbConnection connection = new FbConnection(connectionString);
 
             try
             {
@@ -365,9 +365,9 @@ namespace wsTintometrico
         public byte[] downloadAnyDesk()
         {
             
-            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
+            string connectionString = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
-            FbConnection connection = new FbConnection(r);
+            FbConnection connection = new FbConnection(connectionString);
 
             try
             {
@@ -437,9 +437,9 @@ namespace wsTintometrico
         public byte[] downloadTeamViewer()
         {
             
-            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
+            string connectionString = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
-            FbConnection connection = new FbConnection(r);
+            FbConnection connection = new FbConnection(connectionString);
 
             try
             {
@@ -506,9 +506,9 @@ namespace wsTintometrico
         [WebMethod]
         public byte[] downloadInformacaoVersao()
         {
-            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
+            string connectionString = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
-            FbConnection connection = new FbConnection(r);
+            FbConnection connection = new FbConnection(connectionString);
 
             try
             {
@@ -575,9 +575,9 @@ namespace wsTintometrico
         [WebMethod]
         public byte[] downloadHelpTintometrico()
         {
-            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
+            string connectionString = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
-            FbConnection connection = new FbConnection(r);
+            FbConnection connection = new FbConnection(connectionString);
 
             try
             {
@@ -644,9 +644,9 @@ namespace wsTintometrico
         public clsArquivos getInfoArquivo(int IdArquivo, string cForma)
         {
             clsArquivos arq = new clsArquivos();
-            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
+            string connectionString = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
-            FbConnection connection = new FbConnection(r);
+            FbConnection connection = new FbConnection(connectionString);
 
                 try
                 {
@@ -704,9 +704,9 @@ namespace wsTintometrico
         public byte[] getAnyDesk()
         {
             clsArquivos arq = new clsArquivos();
-            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
+            string connectionString = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
-            FbConnection connection = new FbConnection(r);
+            FbConnection connection = new FbConnection(connectionString);
 
                 try
                 {
@@ -759,9 +759,9 @@ namespace wsTintometrico
         public byte[] getTintometrico()
         {
             clsArquivos arq = new clsArquivos();
-            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
+            string connectionString = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
-            FbConnection connection = new FbConnection(r);
+            FbConnection connection = new FbConnection(connectionString);
 
                 try
                 {
@@ -813,9 +813,9 @@ namespace wsTintometrico
         public byte[] getUpdTintometrico()
         {
             clsArquivos arq = new clsArquivos();
-            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
+            string connectionString = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
-            FbConnection connection = new FbConnection(r);
+            FbConnection connection = new FbConnection(connectionString);
 
                 try
                 {
@@ -867,9 +867,9 @@ namespace wsTintometrico
         public byte[] getTintometricoHtml()
         {
             clsArquivos arq = new clsArquivos();
-            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
+            string connectionString = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
-            FbConnection connection = new FbConnection(r);
+            FbConnection connection = new FbConnection(connectionString);
 
                 try
                 {
@@ -921,9 +921,9 @@ namespace wsTintometrico
         public byte[] getEtiquetaPadrao()
         {
             clsArquivos arq = new clsArquivos();
-            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
+            string connectionString = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
-            FbConnection connection = new FbConnection(r);
+            FbConnection connection = new FbConnection(connectionString);
 
             try
             {
@@ -976,9 +976,9 @@ namespace wsTintometrico
         public byte[] getEtiquetaPaisagem()
         {
             clsArquivos arq = new clsArquivos();
-            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
+            string connectionString = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
-            FbConnection connection = new FbConnection(r);
+            FbConnection connection = new FbConnection(connectionString);
 
             try
             {
@@ -1031,9 +1031,9 @@ namespace wsTintometrico
         public byte[] getSisColor()
         {
             clsArquivos arq = new clsArquivos();
-            string r = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
+            string connectionString = ConfigurationManager.ConnectionStrings["ARQUIVOS"].ConnectionString;
 
-            FbConnection connection = new FbConnection(r);
+            FbConnection connection = new FbConnection(connectionString);
 
                 try
                 {
@@ -1086,9 +1086,9 @@ namespace wsTintometrico
         public DateTime getTributosDataAlteracao()
         {
             DateTime data = new DateTime();
-            string r = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
+            string connectionString = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
 
-            FbConnection connection = new FbConnection(r);
+            FbConnection connection = new FbConnection(connectionString);
 
             try
             {
@@ -1124,9 +1124,9 @@ namespace wsTintometrico
         public List<clsTributos> getTributos()
         {
             List<clsTributos> lista = new List<clsTributos>();
-            string r = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
+            string connectionString = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
 
-            FbConnection connection = new FbConnection(r);
+            FbConnection connection = new FbConnection(connectionString);
 
             try
             {

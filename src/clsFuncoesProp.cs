@@ -7,12 +7,12 @@ namespace wsTintometrico
         {
             get
             {
-                return this.dPerCobetura;
+                return this.dPerCobertura;
             }
 
             set
             {
-                this.dPerCobetura = value;
+                this.dPerCobertura = value;
             }
         }
 
@@ -578,7 +578,7 @@ namespace wsTintometrico
         #endregion
 
         #region Variaveis
-        float dPerCobetura = 0;
+        float dPerCobertura = 0;
         float dQuant = 0;
         float dQuant2 = 0;
         float dQuant3 = 0;

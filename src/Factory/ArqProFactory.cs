@@ -545,7 +545,7 @@ namespace wsTintometrico.Factory
 
 
                 FbDataAdapter adapPro = new FbDataAdapter(sqlComPro);
-                FbDataAdapter adaptest = new FbDataAdapter(sqlComPro);
+                FbDataAdapter adapCheckSum = new FbDataAdapter(sqlComPro);
 
                 adapPro.Fill(resultSet, "arqpro");
 
@@ -594,12 +594,12 @@ namespace wsTintometrico.Factory
                     sqlComPro.Parameters.Add(paramPro3);
                     sqlComPro.Parameters.Add(paramPro4);
 
-                    adaptest = new FbDataAdapter(sqlComPro);
+                    adapCheckSum = new FbDataAdapter(sqlComPro);
                     resultChecksum = new DataSet();
 
                     MD5 md5Hash = MD5.Create();
 
-                    adaptest.Fill(resultChecksum, "checkSum");
+                    adapCheckSum.Fill(resultChecksum, "checkSum");
                    
 
                     if (resultChecksum.Tables["checkSum"].Rows.Count > 0)
@@ -693,7 +693,7 @@ namespace wsTintometrico.Factory
 
 
                 FbDataAdapter adapPro = new FbDataAdapter(sqlComPro);
-                FbDataAdapter adaptest = new FbDataAdapter(sqlComPro);
+                FbDataAdapter adapCheckSum = new FbDataAdapter(sqlComPro);
 
                 MD5 md5Hash = MD5.Create();
 
@@ -740,7 +740,7 @@ namespace wsTintometrico.Factory
 
 
         }
-        #endregion "gerArqProCheckSum"
+        #endregion "gerArqProCheckSumAll"
 
 
         public ArqPro GetClsArqPro()

@@ -392,28 +392,28 @@ namespace wsTintometrico.Factory
 
 		public bool setVersao(string sChave, string sIdHD, string sSisColor, string sTintometrico, string sBanco)
 		{
+			string sConexao = "";
 			string sSql = "";
-			string sSql2 = "";
 			bool bRetorno = false;
 			clsFuncoes oFuncoes = new clsFuncoes();
 
-			sSql = oFuncoes.bancoControleAcessos;
+			sConexao = oFuncoes.bancoControleAcessos;
 
 			clsClientesAcessos oAcesso = new clsClientesAcessos();
 			clsClientes oCliente = new clsClientes();
 
-			sSql2 = " select ID_CLIENTE, CHAVE, ID_LOCAL, NOME_LOCAL, DATA_CADASTRO, HORA_CADASTRO, DATA_ACESSO, ";
-			sSql2 = sSql2 + " HORA_ACESSO, VERSAO_SISCOLOR, VERSAO_TINTOMETRICO, VERSAO_BANCO ";
-			sSql2 = sSql2 + " from clientes_acessos ";
-			sSql2 = sSql2 + " where CHAVE = @chave ";
+			sSql = " select ID_CLIENTE, CHAVE, ID_LOCAL, NOME_LOCAL, DATA_CADASTRO, HORA_CADASTRO, DATA_ACESSO, ";
+			sSql = sSql + " HORA_ACESSO, VERSAO_SISCOLOR, VERSAO_TINTOMETRICO, VERSAO_BANCO ";
+			sSql = sSql + " from clientes_acessos ";
+			sSql = sSql + " where CHAVE = @chave ";
 			if (sIdHD.Trim() != "")
 			{
-				sSql2 = sSql2 + " and ID_LOCAL = @idLocal ";
+				sSql = sSql + " and ID_LOCAL = @idLocal ";
 			}
 
-			FbConnection oCon = new FbConnection(sSql);
+			FbConnection oCon = new FbConnection(sConexao);
 
-			FbCommand cmd = new FbCommand(sSql2, oCon);
+			FbCommand cmd = new FbCommand(sSql, oCon);
 
 			cmd.CommandTimeout = 120;
 			var pChaveC = new FbParameter("@chave", FbDbType.VarChar)
@@ -491,28 +491,28 @@ namespace wsTintometrico.Factory
 
 		public bool setVersaoSis(string sChave, string sIdHD, string sSisColor, string sTintometrico, string sBanco, string sSis, string sCpu, string sRes)
 		{
+			string sConexao = "";
 			string sSql = "";
-			string sSql2 = "";
 			bool bRetorno = false;
 			clsFuncoes oFuncoes = new clsFuncoes();
 
-			sSql = oFuncoes.bancoControleAcessos;
+			sConexao = oFuncoes.bancoControleAcessos;
 
 			clsClientesAcessos oAcesso = new clsClientesAcessos();
 			clsClientes oCliente = new clsClientes();
 
-			sSql2 = " select ID_CLIENTE, CHAVE, ID_LOCAL, NOME_LOCAL, DATA_CADASTRO, HORA_CADASTRO, DATA_ACESSO, ";
-			sSql2 = sSql2 + " HORA_ACESSO, VERSAO_SISCOLOR, VERSAO_TINTOMETRICO, VERSAO_BANCO, SISTEMA, CPU, RESOLUCAO ";
-			sSql2 = sSql2 + " from clientes_acessos ";
-			sSql2 = sSql2 + " where CHAVE = @chave ";
+			sSql = " select ID_CLIENTE, CHAVE, ID_LOCAL, NOME_LOCAL, DATA_CADASTRO, HORA_CADASTRO, DATA_ACESSO, ";
+			sSql = sSql + " HORA_ACESSO, VERSAO_SISCOLOR, VERSAO_TINTOMETRICO, VERSAO_BANCO, SISTEMA, CPU, RESOLUCAO ";
+			sSql = sSql + " from clientes_acessos ";
+			sSql = sSql + " where CHAVE = @chave ";
 			if (sIdHD.Trim() != "")
 			{
-				sSql2 = sSql2 + " and ID_LOCAL = @idLocal ";
+				sSql = sSql + " and ID_LOCAL = @idLocal ";
 			}
 
-			FbConnection oCon = new FbConnection(sSql);
+			FbConnection oCon = new FbConnection(sConexao);
 
-			FbCommand cmd = new FbCommand(sSql2, oCon);
+			FbCommand cmd = new FbCommand(sSql, oCon);
 
 			cmd.CommandTimeout = 120;
 			var pChaveC = new FbParameter("@chave", FbDbType.VarChar)
@@ -611,21 +611,21 @@ namespace wsTintometrico.Factory
 		{
 			bool bRetorno = false;
 
+			string sConexao = "";
 			string sSql = "";
-			string sSql2 = "";
 			clsFuncoes oFuncoes = new clsFuncoes();
 
-			sSql = oFuncoes.bancoControleAcessos;
+			sConexao = oFuncoes.bancoControleAcessos;
 
 			clsClientes oCliente = new clsClientes();
 
-			sSql2 = " select CHAVE, DATAFORMULAS ";
-			sSql2 = sSql2 + " from clientes ";
-			sSql2 = sSql2 + " where CHAVE = @chave ";
+			sSql = " select CHAVE, DATAFORMULAS ";
+			sSql = sSql + " from clientes ";
+			sSql = sSql + " where CHAVE = @chave ";
 
-			FbConnection oCon = new FbConnection(sSql);
+			FbConnection oCon = new FbConnection(sConexao);
 
-			FbCommand cmd = new FbCommand(sSql2, oCon);
+			FbCommand cmd = new FbCommand(sSql, oCon);
 
 			cmd.CommandTimeout = 120;
 			var pChaveC = new FbParameter("@chave", FbDbType.VarChar)
@@ -689,25 +689,25 @@ namespace wsTintometrico.Factory
 		public bool setClientes(clsClientes cliente)
 		{
 
+			string sConexao = "";
 			string sSql = "";
-			string sSql2 = "";
 			int iMaxId = 1;
 			clsFuncoes oFuncoes = new clsFuncoes();
 
-			sSql = oFuncoes.bancoControleAcessos;
+			sConexao = oFuncoes.bancoControleAcessos;
 
 
 			clsClientes oCliente = new clsClientes();
-			FbConnection oCon = new FbConnection(sSql);
+			FbConnection oCon = new FbConnection(sConexao);
 			oCon.Open();
 			try
 			{
 
 
-				sSql2 = " select IDCLIENTE from CLIENTES where CHAVE = @CHAVE ";
+				sSql = " select IDCLIENTE from CLIENTES where CHAVE = @CHAVE ";
 
 
-				FbCommand cmd = new FbCommand(sSql2, oCon);
+				FbCommand cmd = new FbCommand(sSql, oCon);
 
 				cmd.CommandTimeout = 120;
 				cmd.Parameters.Add(new FbParameter("@CHAVE", FbDbType.VarChar)
@@ -723,13 +723,13 @@ namespace wsTintometrico.Factory
 			
 				if (dsRetorno.Tables["clientes"].Rows.Count > 0)
 				{
-					sSql2 = " update CLIENTES set NOME = @NOME, CNPJ = @CNPJ, TELEFONE = @TELEFONE, EMAIL1 = @EMAIL1, ";
-					sSql2 = sSql2 + " IDPAIS = @IDPAIS, EMPRESA = @EMPRESA, DATAULTIMOACESSO = @DATAULTIMOACESSO, ";
-					sSql2 = sSql2 + " HORAULTIMOACESSO = @HORAULTIMOACESSO, OBS = @OBS, VERSAOBANCO = @VERSAOBANCO, VERSAOAPP = @VERSAOAPP, ";
-					sSql2 = sSql2 + " VERSAOTIN = @VERSAOTIN, ATUALIZADO = @ATUALIZADO ";
-					sSql2 = sSql2 + "  where IDCLIENTE = @IDCLIENTE and CHAVE = @CHAVE ";
+					sSql = " update CLIENTES set NOME = @NOME, CNPJ = @CNPJ, TELEFONE = @TELEFONE, EMAIL1 = @EMAIL1, ";
+					sSql = sSql + " IDPAIS = @IDPAIS, EMPRESA = @EMPRESA, DATAULTIMOACESSO = @DATAULTIMOACESSO, ";
+					sSql = sSql + " HORAULTIMOACESSO = @HORAULTIMOACESSO, OBS = @OBS, VERSAOBANCO = @VERSAOBANCO, VERSAOAPP = @VERSAOAPP, ";
+					sSql = sSql + " VERSAOTIN = @VERSAOTIN, ATUALIZADO = @ATUALIZADO ";
+					sSql = sSql + "  where IDCLIENTE = @IDCLIENTE and CHAVE = @CHAVE ";
 
-					cmd = new FbCommand(sSql2, oCon);
+					cmd = new FbCommand(sSql, oCon);
 					cmd.CommandTimeout = 120;
 
 					FbParameter pIDCLIENTE = new FbParameter("@IDCLIENTE", FbDbType.Integer)
@@ -836,9 +836,9 @@ namespace wsTintometrico.Factory
 				}
 				else
 				{
-					sSql2 = " SELECT MAX(IDCLIENTE) AS COD FROM CLIENTES ";
+					sSql = " SELECT MAX(IDCLIENTE) AS COD FROM CLIENTES ";
 
-					cmd = new FbCommand(sSql2, oCon);
+					cmd = new FbCommand(sSql, oCon);
 
 					cmd.CommandTimeout = 120;
 					da = new FbDataAdapter(cmd);
@@ -852,19 +852,19 @@ namespace wsTintometrico.Factory
 						iMaxId = (int)dsRetorno.Tables["clientes"].Rows[0]["COD"] + 1;
 					}
 
-					sSql2 = " insert into CLIENTES (IDCLIENTE, NOME, CNPJ, TELEFONE, EMAIL1, EMAIL2, IDCIDADE, IDPAIS, ";
-					sSql2 = sSql2 + " EMPRESA, CHAVE, DATACADASTRO, HORACADASTRO, DATAULTIMOACESSO, HORAULTIMOACESSO, OBS, ";
-					sSql2 = sSql2 + " VERSAOBANCO, VERSAOAPP, VERSAOTIN, ATUALIZADO ) ";
-					sSql2 = sSql2 + " values ";
-					sSql2 = sSql2 + " ( @IDCLIENTE, @NOME, @CNPJ, @TELEFONE, @EMAIL1, @EMAIL2, @IDCIDADE, @IDPAIS, ";
-					sSql2 = sSql2 + " @EMPRESA, @CHAVE, @DATACADASTRO, @HORACADASTRO, @DATAULTIMOACESSO, @HORAULTIMOACESSO, @OBS, ";
-					sSql2 = sSql2 + " @VERSAOBANCO, @VERSAOAPP, @VERSAOTIN, @ATUALIZADO) ";
+					sSql = " insert into CLIENTES (IDCLIENTE, NOME, CNPJ, TELEFONE, EMAIL1, EMAIL2, IDCIDADE, IDPAIS, ";
+					sSql = sSql + " EMPRESA, CHAVE, DATACADASTRO, HORACADASTRO, DATAULTIMOACESSO, HORAULTIMOACESSO, OBS, ";
+					sSql = sSql + " VERSAOBANCO, VERSAOAPP, VERSAOTIN, ATUALIZADO ) ";
+					sSql = sSql + " values ";
+					sSql = sSql + " ( @IDCLIENTE, @NOME, @CNPJ, @TELEFONE, @EMAIL1, @EMAIL2, @IDCIDADE, @IDPAIS, ";
+					sSql = sSql + " @EMPRESA, @CHAVE, @DATACADASTRO, @HORACADASTRO, @DATAULTIMOACESSO, @HORAULTIMOACESSO, @OBS, ";
+					sSql = sSql + " @VERSAOBANCO, @VERSAOAPP, @VERSAOTIN, @ATUALIZADO) ";
 
 					oCon.Close();
-					oCon = new FbConnection(sSql);
+					oCon = new FbConnection(sConexao);
 					oCon.Open();
 
-					cmd = new FbCommand(sSql2, oCon);
+					cmd = new FbCommand(sSql, oCon);
 
 					cmd.CommandTimeout = 120;
 					FbParameter pIDCLIENTE = new FbParameter("@IDCLIENTE", FbDbType.Integer)
@@ -997,21 +997,21 @@ namespace wsTintometrico.Factory
 
 			bool bRetorno = false;
 
+			string sConexao = "";
 			string sSql = "";
-			string sSql2 = "";
 			clsFuncoes oFuncoes = new clsFuncoes();
 
-			sSql = oFuncoes.bancoControleAcessos;
+			sConexao = oFuncoes.bancoControleAcessos;
 
 			clsClientes oCliente = new clsClientes();
-			FbConnection oCon = new FbConnection(sSql);
+			FbConnection oCon = new FbConnection(sConexao);
 			oCon.Open();
 
 
-			sSql2 = " select count(*) as ANDAMENTO from CLIENTES where VER_INTEGRIDADE = 'Sim' ";
+			sSql = " select count(*) as ANDAMENTO from CLIENTES where VER_INTEGRIDADE = 'Sim' ";
 
 
-			FbCommand cmd = new FbCommand(sSql2, oCon);
+			FbCommand cmd = new FbCommand(sSql, oCon);
 
 			cmd.CommandTimeout = 120;
 			FbDataAdapter da = new FbDataAdapter(cmd);
@@ -1024,9 +1024,9 @@ namespace wsTintometrico.Factory
 			{
 				if (int.Parse(dsRetorno.Tables["clientes"].Rows[0]["ANDAMENTO"].ToString()) <= 20)
 				{
-					sSql2 = " select VER_INTEGRIDADE from CLIENTES where CHAVE = @CHAVE ";
+					sSql = " select VER_INTEGRIDADE from CLIENTES where CHAVE = @CHAVE ";
 
-					cmd = new FbCommand(sSql2, oCon);
+					cmd = new FbCommand(sSql, oCon);
 
 					cmd.CommandTimeout = 120;
 					FbParameter pCHAVE = new FbParameter("@CHAVE", FbDbType.VarChar)
@@ -1062,20 +1062,20 @@ namespace wsTintometrico.Factory
 
 		public void SetVerIntegridade(string sChave)
 		{
+			string sConexao = "";
 			string sSql = "";
-			string sSql2 = "";
 			clsFuncoes oFuncoes = new clsFuncoes();
 
-			sSql = oFuncoes.bancoControleAcessos;
+			sConexao = oFuncoes.bancoControleAcessos;
 
 			clsClientes oCliente = new clsClientes();
-			FbConnection oCon = new FbConnection(sSql);
+			FbConnection oCon = new FbConnection(sConexao);
 			oCon.Open();
 
 
-			sSql2 = " update CLIENTES set VER_INTEGRIDADE = 'Não' where CHAVE = @CHAVE";
+			sSql = " update CLIENTES set VER_INTEGRIDADE = 'Não' where CHAVE = @CHAVE";
 
-			FbCommand cmd = new FbCommand(sSql2, oCon);
+			FbCommand cmd = new FbCommand(sSql, oCon);
 			cmd.CommandTimeout = 120;
 
 			FbParameter pCHAVE = new FbParameter("@CHAVE", FbDbType.VarChar)
