@@ -129,9 +129,6 @@ namespace wsTintometrico
                     // Preenche o dataset
                     cust.Fill(dts, "arqpro");
 
-                    if (dts.Tables["arqpro"].Rows.Count > 0)
-                    {
-                    }
                
             }
             catch (FbException fbe)
@@ -183,9 +180,6 @@ namespace wsTintometrico
                 // Preenche o dataset
                 cust.Fill(dts, "arqpro");
 
-                if (dts.Tables["arqpro"].Rows.Count > 0)
-                {
-                }
                 
             }
             catch (FbException fbe)
@@ -237,9 +231,6 @@ namespace wsTintometrico
                 // Preenche o dataset
                 cust.Fill(dts, "arqpro");
 
-                if (dts.Tables["arqpro"].Rows.Count > 0)
-                {
-                }
                 
             }
             catch (FbException fbe)
@@ -291,10 +282,6 @@ namespace wsTintometrico
                 // Preenche o dataset
                 cust.Fill(dts, "arqmon");
 
-                if (dts.Tables["arqmon"].Rows.Count > 0)
-                {
-                    
-                }
                 
             }
             catch (FbException fbe)
@@ -332,16 +319,6 @@ namespace wsTintometrico
         {
             List<clsMostraEstrutura> lstRetorno = new List<clsMostraEstrutura>();
             string strConn = stringConnection;
-            string tagSeparador = "";
-
-            if (sPRG == "3")
-            {
-                tagSeparador = "2";
-            }
-            else {
-            tagSeparador = sPRG;
-            }
-
             FbConnection myConnection = new FbConnection(strConn);
             DataSet dts = new DataSet();
             try
@@ -356,15 +333,6 @@ namespace wsTintometrico
                 FbDataAdapter cust = new FbDataAdapter(myCommand);
                 // Preenche o dataset
                 cust.Fill(dts, "arqpro");
-                if (dts.Tables["arqpro"].Rows.Count > 0)
-                {
-                    if (dts.Tables["arqpro"].Rows[0]["LINHA"].ToString() == "PA")
-                    {
-                    }
-                    else
-                    {
-                    }
-                }
 
 
 
@@ -390,10 +358,6 @@ namespace wsTintometrico
                 sque.Append(" AND CODPRO = @CODPRO ");
                 sque.Append(" AND ARQEPR.DILUIDO = '' ");
                 sque.Append(" AND ARQEPR.ORIGEM = 'FMM' ");
-                if (sPRG == "2" && sTAG == "3")
-                {
-                }
-                
                 sque.Append(" ORDER BY ARQ.E_DILUENTE, ARQEPR.SEQ, ARQEPR.QUANT ");
 
                  
