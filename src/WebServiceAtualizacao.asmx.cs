@@ -129,9 +129,7 @@ namespace wsTintometrico
         public List<clsClientes> GetClientes(string sChave)
         {
             ClientesFactory factory = new ClientesFactory();
-            List<clsClientes> ListaClientes = new List<clsClientes>();
-            ListaClientes = factory.getCliente(sChave);
-            return ListaClientes;
+            return factory.getCliente(sChave);
         }
         #endregion
 
@@ -139,11 +137,10 @@ namespace wsTintometrico
         [WebMethod]
         public bool SetVersao(string sChave, string sIdHD, string sSisColor, string sTintometrico, string sBanco)
         {
-            bool iRetorno = false;
             ClientesFactory factory = new ClientesFactory();
             if (factory.setVersao(sChave, sIdHD, sSisColor, sTintometrico, sBanco))
                 return true;
-            return iRetorno;
+            return false;
         }
         #endregion
 
@@ -152,11 +149,10 @@ namespace wsTintometrico
         public bool setVersaoSis(string sChave, string sIdHD, string sSisColor, string sTintometrico, string sBanco, string sSis, string sCpu, string sRes)
         {
 
-            bool iRetorno = false;
             ClientesFactory factory = new ClientesFactory();
             if (factory.setVersaoSis(sChave, sIdHD, sSisColor, sTintometrico, sBanco, sSis, sCpu, sRes))
                 return true;
-            return iRetorno;
+            return false;
         }
         #endregion
 
@@ -164,11 +160,10 @@ namespace wsTintometrico
         [WebMethod]
         public bool SetDataFormulas(string sChave, string sDataFormulas)
         {
-            bool iRetorno = false;
             ClientesFactory factory = new ClientesFactory();
             if (factory.setDataFormulas(sChave, sDataFormulas))
                 return true;
-            return iRetorno;
+            return false;
         }
         #endregion
 
@@ -210,11 +205,10 @@ namespace wsTintometrico
         [WebMethod]
         public bool SetClientes(clsClientes cliente)
         {
-            bool desfecho = false;
             ClientesFactory factory = new ClientesFactory();
             if (factory.setClientes(cliente))
                 return true;
-            return desfecho;
+            return false;
         }
 
         #region Base
@@ -374,7 +368,7 @@ namespace wsTintometrico
                             origem = "",
                             seq = "",
                             codmat = "",
-                            quant = float.Parse("0"),
+                            quant = 0,
                             prg = ""
                         };
                         oLista.Add(oClsArqepr);
@@ -412,36 +406,28 @@ namespace wsTintometrico
         public List<ArqPro> GetARQPRO(string sData, string sOrigem)
         {
             ArqProFactory factory = new ArqProFactory();
-            List<ArqPro> ListaClientes = new List<ArqPro>();
-            ListaClientes = factory.GetArqPro(sData, sOrigem);
-            return ListaClientes;
+            return factory.GetArqPro(sData, sOrigem);
         }
 
         [WebMethod]
         public List<ArqPro> GetARQPROespec(string sCodigo, string sDiluido, string sOrigem, string sPRG)
         {
             ArqProFactory factory = new ArqProFactory();
-            List<ArqPro> ListaARQPRO = new List<ArqPro>();
-            ListaARQPRO = factory.GetArqProEspec(sCodigo, sDiluido, sOrigem, sPRG);
-            return ListaARQPRO;
+            return factory.GetArqProEspec(sCodigo, sDiluido, sOrigem, sPRG);
         }
 
         [WebMethod]
         public ArqProCheckSum GetARQPROCheckSum(string sCodigo, string sDiluido, string sOrigem, string sPRG, string sCheckSum)
         {
             ArqProFactory factory = new ArqProFactory();
-            ArqProCheckSum oARQPRO = new ArqProCheckSum();
-            oARQPRO = factory.GetArqProCheckSum(sCodigo, sDiluido, sOrigem, sPRG, sCheckSum);
-            return oARQPRO;
+            return factory.GetArqProCheckSum(sCodigo, sDiluido, sOrigem, sPRG, sCheckSum);
         }
 
         [WebMethod]
         public List<ArqProCheckSum> GetARQPROCheckSumAll(int iInicial, int iFinal)
         {
             ArqProFactory factory = new ArqProFactory();
-            List<ArqProCheckSum> oARQPROCheckSum = new List<ArqProCheckSum>();
-            oARQPROCheckSum = factory.GetArqProCheckSumAll(iInicial, iFinal);
-            return oARQPROCheckSum;
+            return factory.GetArqProCheckSumAll(iInicial, iFinal);
         }
         #endregion
 
@@ -450,27 +436,20 @@ namespace wsTintometrico
         public DataSet GetARQPRODS(string sData)
         {
             ArqProFactory factory = new ArqProFactory();
-            DataSet ds = new DataSet();
-            ds = factory.GetArqProDS(sData);
-            return ds;
+            return factory.GetArqProDS(sData);
         }
         [WebMethod]
         public string GetARQPROXML(string sData)
         {
             ArqProFactory factory = new ArqProFactory();
-            DataSet ds = new DataSet();
-            ds = factory.GetArqProDS(sData);
-            return ds.GetXml();
+            return factory.GetArqProDS(sData).GetXml();
         }
 
         [WebMethod]
         public DateTime GetARQPRODATAMAX()
         {
             ArqProFactory factory = new ArqProFactory();
-            DateTime data;
-            data = new DateTime();
-            data = factory.GetArqProDataMax();
-            return data;
+            return factory.GetArqProDataMax();
         }
 
        
@@ -637,12 +616,9 @@ namespace wsTintometrico
         public List<Arqepr> GetARQEPRAll()
         {
             string constring = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
-            string Query = "";
-            
-            Query = " select first 20 * from ARQEPR where ORIGEM = 'FMM' order by CODPRO, CODMAT, SEQ ";
+            string Query = " select first 20 * from ARQEPR where ORIGEM = 'FMM' order by CODPRO, CODMAT, SEQ ";
             FbConnection conDataBase = new FbConnection(constring);
             DataSet ds = new DataSet();
-            FbParameter param = new FbParameter();
             List<Arqepr> oLista = new List<Arqepr>();
             Arqepr oClsArqepr = new Arqepr();
             try
@@ -707,7 +683,7 @@ namespace wsTintometrico
                 string queryData = "select * from ARQTRIB ";
                 FbCommand cmd = new FbCommand(queryData, conDataBase) { CommandTimeout = 120 };
 
-                sqlConn.ConnectionString= (ConfigurationManager.ConnectionStrings["siga"].ConnectionString);
+                sqlConn.ConnectionString = ConfigurationManager.ConnectionStrings["siga"].ConnectionString;
                 sqlConn.Open();
 
                 queryData =  "  select   ROW_NUMBER() OVER (ORDER BY F7_EST, F7_FILIAL, F7_GRTRIB ) as CODTRIB, ";
@@ -763,9 +739,7 @@ namespace wsTintometrico
         public List<ArqMon> GetARQMON()
         {
             ArqMonFactory factory = new ArqMonFactory();
-            List<ArqMon> listaMon = new List<ArqMon>();
-            listaMon = factory.GetArqMon();
-            return listaMon;
+            return factory.GetArqMon();
         }
         #endregion
         #endregion

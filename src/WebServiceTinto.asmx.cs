@@ -105,9 +105,7 @@ namespace wsTintometrico
                 adapter.Fill(ds, "arquivos");
                 if (ds.Tables["arquivos"].Rows.Count > 0)
                 {
-                    byte[] arq = new byte[0];
-
-                    arq = (byte[])ds.Tables["arquivos"].Rows[0]["arquivo"];
+                    byte[] arq = (byte[])ds.Tables["arquivos"].Rows[0]["arquivo"];
 
                     MaxItem = arq.Length;
 
@@ -174,9 +172,7 @@ namespace wsTintometrico
                 adapter.Fill(ds, "arquivos");
                 if (ds.Tables["arquivos"].Rows.Count > 0)
                 {
-                    byte[] arq = new byte[0];
-
-                    arq = (byte[])ds.Tables["arquivos"].Rows[0]["arquivo"];
+                    byte[] arq = (byte[])ds.Tables["arquivos"].Rows[0]["arquivo"];
 
                     MaxItem = arq.Length;
 
@@ -248,9 +244,7 @@ namespace wsTintometrico
                     adapter.Fill(ds, "arquivos");
                     if (ds.Tables["arquivos"].Rows.Count > 0)
                     {
-                        byte[] arq = new byte[0];
-
-                        arq = (byte[])ds.Tables["arquivos"].Rows[0]["arquivo"];
+                        byte[] arq = (byte[])ds.Tables["arquivos"].Rows[0]["arquivo"];
 
                         MaxItem = arq.Length;
 
@@ -319,9 +313,7 @@ namespace wsTintometrico
                 adapter.Fill(ds, "arquivos");
                 if (ds.Tables["arquivos"].Rows.Count > 0)
                 {
-                    byte[] arq = new byte[0];
-
-                    arq = (byte[])ds.Tables["arquivos"].Rows[0]["arquivo"];
+                    byte[] arq = (byte[])ds.Tables["arquivos"].Rows[0]["arquivo"];
 
                     MaxItem = arq.Length;
 
@@ -390,9 +382,7 @@ namespace wsTintometrico
                     adapter.Fill(ds, "arquivos");
                     if (ds.Tables["arquivos"].Rows.Count > 0)
                     {
-                        byte[] arq = new byte[0];
-
-                        arq = (byte[])ds.Tables["arquivos"].Rows[0]["arquivo"];
+                        byte[] arq = (byte[])ds.Tables["arquivos"].Rows[0]["arquivo"];
 
                         MaxItem = arq.Length;
 
@@ -461,9 +451,7 @@ namespace wsTintometrico
                 adapter.Fill(ds, "arquivos");
                 if (ds.Tables["arquivos"].Rows.Count > 0)
                 {
-                    byte[] arq = new byte[0];
-
-                    arq = (byte[])ds.Tables["arquivos"].Rows[0]["arquivo"];
+                    byte[] arq = (byte[])ds.Tables["arquivos"].Rows[0]["arquivo"];
 
                     MaxItem = arq.Length;
 
@@ -530,9 +518,7 @@ namespace wsTintometrico
                 adapter.Fill(ds, "arquivos");
                 if (ds.Tables["arquivos"].Rows.Count > 0)
                 {
-                    byte[] arq = new byte[0];
-
-                    arq = (byte[])ds.Tables["arquivos"].Rows[0]["arquivo"];
+                    byte[] arq = (byte[])ds.Tables["arquivos"].Rows[0]["arquivo"];
 
                     MaxItem = arq.Length;
 
@@ -599,9 +585,7 @@ namespace wsTintometrico
                 adapter.Fill(ds, "arquivos");
                 if (ds.Tables["arquivos"].Rows.Count > 0)
                 {
-                    byte[] arq = new byte[0];
-
-                    arq = (byte[])ds.Tables["arquivos"].Rows[0]["arquivo"];
+                    byte[] arq = (byte[])ds.Tables["arquivos"].Rows[0]["arquivo"];
 
                     MaxItem = arq.Length;
 

@@ -348,10 +348,6 @@ namespace wsTintometrico.Factory
                         lstArq.Add(TabArqPro);
                     }
                 }
-                 else
-                {
-
-                }
 
 
             }
@@ -382,7 +378,6 @@ namespace wsTintometrico.Factory
 
             
             DataSet resultSet = new DataSet();
-            List<ArqPro> lstArq = new List<ArqPro>();
 
             if (!getAtualizaSisColor("ARQPRODS"))
             {
@@ -391,7 +386,6 @@ namespace wsTintometrico.Factory
                 return resultSet;
             }
 
-            ArqPro TabArqPro = new ArqPro();
             try
             {
 
@@ -621,10 +615,6 @@ namespace wsTintometrico.Factory
                     TabArqPro.checksum = sCheckAll;
 
                 }
-                else
-                {
-                    
-                }
 
 
             }
@@ -660,7 +650,6 @@ namespace wsTintometrico.Factory
 
 
             DataSet resultSet = new DataSet();
-            DataSet resultChecksum = new DataSet();
 
             List<ArqProCheckSum> lstCheckSum = new List<ArqProCheckSum>();
 
@@ -693,9 +682,6 @@ namespace wsTintometrico.Factory
 
 
                 FbDataAdapter adapPro = new FbDataAdapter(sqlComPro);
-                FbDataAdapter adapCheckSum = new FbDataAdapter(sqlComPro);
-
-                MD5 md5Hash = MD5.Create();
 
                 adapPro.Fill(resultSet, "arqpro");
 
@@ -717,10 +703,6 @@ namespace wsTintometrico.Factory
                         lstCheckSum.Add(TabArqPro);
                     }
                     
-                }
-                else
-                {
-
                 }
 
 
@@ -745,9 +727,7 @@ namespace wsTintometrico.Factory
 
         public ArqPro GetClsArqPro()
         {
-            ArqPro resultado = new ArqPro();
-
-            return resultado;
+            return new ArqPro();
         }
 
         private static string GetMd5Hash(MD5 md5Hash, string input)

@@ -12,7 +12,6 @@ namespace wsTintometrico.Factory
 		public static string CLI = "CLIENTE";
 		public static string ACE = "ACESSO";
 
-		private readonly FbDataAdapter _dataAdapter = new FbDataAdapter();
 
 		public ClientesFactory()
 		{
@@ -28,7 +27,6 @@ namespace wsTintometrico.Factory
 			sConexao = oFuncoes.bancoControleAcessos;
 
 
-			clsClientesAcessos oClienteAcesso = new clsClientesAcessos();
 			clsClientes oCliente = new clsClientes();
 
 			sSql = " select IDCLIENTE, NOME, CNPJ, TELEFONE, COALESCE(EMAIL1, 0) as EMAIL1, COALESCE(EMAIL2, 0) as EMAIL2, ";
@@ -83,9 +81,6 @@ namespace wsTintometrico.Factory
 
 					aClienteRetorno.Add(oCliente);
 				}
-				else
-				{
-				}
 
 
 			}
@@ -123,7 +118,6 @@ namespace wsTintometrico.Factory
 
 		public bool setAcessos(string sChave, string sIdHD, string sLocal, string sData, string sHora)
 		{
-			List<clsClientesAcessos> aClienteRetorno = new List<clsClientesAcessos>();
 			string sSql = "";
 			string sConexao = "";
 			clsFuncoes oFuncoes = new clsFuncoes();
@@ -131,8 +125,6 @@ namespace wsTintometrico.Factory
 
 			sConexao = oFuncoes.bancoControleAcessos;
 
-			clsClientesAcessos oClienteAcesso = new clsClientesAcessos();
-			clsClientes oCliente = new clsClientes();
 
 			sSql = " select IDCLIENTE, NOME, CNPJ, TELEFONE, EMAIL1, EMAIL2, IDCIDADE, IDPAIS, EMPRESA, CHAVE, ";
 			sSql = sSql + " DATACADASTRO, HORACADASTRO, ";
@@ -189,7 +181,6 @@ namespace wsTintometrico.Factory
 					FbCommandBuilder cb = new FbCommandBuilder(da);
 					da.Fill(dsRetorno, "acessos");
 
-					oClienteAcesso = new clsClientesAcessos();
 
 					if (dsRetorno.Tables["acessos"].Rows.Count > 0)
 					{
@@ -399,8 +390,6 @@ namespace wsTintometrico.Factory
 
 			sConexao = oFuncoes.bancoControleAcessos;
 
-			clsClientesAcessos oAcesso = new clsClientesAcessos();
-			clsClientes oCliente = new clsClientes();
 
 			sSql = " select ID_CLIENTE, CHAVE, ID_LOCAL, NOME_LOCAL, DATA_CADASTRO, HORA_CADASTRO, DATA_ACESSO, ";
 			sSql = sSql + " HORA_ACESSO, VERSAO_SISCOLOR, VERSAO_TINTOMETRICO, VERSAO_BANCO ";
@@ -434,7 +423,6 @@ namespace wsTintometrico.Factory
 			FbDataAdapter da = new FbDataAdapter(cmd);
 			FbCommandBuilder cb = new FbCommandBuilder(da);
 
-			oAcesso = new clsClientesAcessos();
 
 			DataSet dsRetorno = new DataSet();
 			da.Fill(dsRetorno, "acessos");
@@ -498,8 +486,6 @@ namespace wsTintometrico.Factory
 
 			sConexao = oFuncoes.bancoControleAcessos;
 
-			clsClientesAcessos oAcesso = new clsClientesAcessos();
-			clsClientes oCliente = new clsClientes();
 
 			sSql = " select ID_CLIENTE, CHAVE, ID_LOCAL, NOME_LOCAL, DATA_CADASTRO, HORA_CADASTRO, DATA_ACESSO, ";
 			sSql = sSql + " HORA_ACESSO, VERSAO_SISCOLOR, VERSAO_TINTOMETRICO, VERSAO_BANCO, SISTEMA, CPU, RESOLUCAO ";
@@ -533,7 +519,6 @@ namespace wsTintometrico.Factory
 			FbDataAdapter da = new FbDataAdapter(cmd);
 			FbCommandBuilder cb = new FbCommandBuilder(da);
 
-			oAcesso = new clsClientesAcessos();
 
 			DataSet dsRetorno = new DataSet();
 			da.Fill(dsRetorno, "acessos");
@@ -617,7 +602,6 @@ namespace wsTintometrico.Factory
 
 			sConexao = oFuncoes.bancoControleAcessos;
 
-			clsClientes oCliente = new clsClientes();
 
 			sSql = " select CHAVE, DATAFORMULAS ";
 			sSql = sSql + " from clientes ";
@@ -679,11 +663,7 @@ namespace wsTintometrico.Factory
 
 		public clsClientes getClsCliente()
 		{
-			clsClientes oRetorno = new clsClientes();
-
-
-
-			return oRetorno;
+			return new clsClientes();
 		}
 
 		public bool setClientes(clsClientes cliente)
@@ -697,7 +677,6 @@ namespace wsTintometrico.Factory
 			sConexao = oFuncoes.bancoControleAcessos;
 
 
-			clsClientes oCliente = new clsClientes();
 			FbConnection oCon = new FbConnection(sConexao);
 			oCon.Open();
 			try
@@ -775,10 +754,6 @@ namespace wsTintometrico.Factory
 						Value = cliente.EMPRESA,
 					};
 
-					FbParameter DATACADASTRO = new FbParameter("@DATACADASTRO", FbDbType.Date)
-					{
-						Value = DateTime.Now,
-					};
 
 					FbParameter DATAULTIMOACESSO = new FbParameter("@DATAULTIMOACESSO", FbDbType.Date)
 					{
@@ -1003,7 +978,6 @@ namespace wsTintometrico.Factory
 
 			sConexao = oFuncoes.bancoControleAcessos;
 
-			clsClientes oCliente = new clsClientes();
 			FbConnection oCon = new FbConnection(sConexao);
 			oCon.Open();
 
@@ -1068,7 +1042,6 @@ namespace wsTintometrico.Factory
 
 			sConexao = oFuncoes.bancoControleAcessos;
 
-			clsClientes oCliente = new clsClientes();
 			FbConnection oCon = new FbConnection(sConexao);
 			oCon.Open();
 
