@@ -19,10 +19,10 @@ namespace wsTintometrico.Factory
         public List<ArqPro> GetArqPro(string sData, string sOrigem)
         {
 
-            String conn01 = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
-            String selectCommand01 = "select * from ARQPRO where (ORIGEM = @origem) and DTALTEPR >= @data ORDER BY DTALTEPR";
+            String connTinto = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
+            String selectCommand = "select * from ARQPRO where (ORIGEM = @origem) and DTALTEPR >= @data ORDER BY DTALTEPR";
 
-            FbConnection sqlCon = new FbConnection(conn01);
+            FbConnection sqlCon = new FbConnection(connTinto);
 
 
             DataSet resultSet = new DataSet();
@@ -42,7 +42,7 @@ namespace wsTintometrico.Factory
                 sqlCon.Open();
 
 
-                FbCommand sqlComPro = new FbCommand(selectCommand01, sqlCon)
+                FbCommand sqlComPro = new FbCommand(selectCommand, sqlCon)
                 {
                     CommandTimeout = 120
                 };
@@ -220,11 +220,11 @@ namespace wsTintometrico.Factory
         public List<ArqPro> GetArqProEspec(string sCodigo, string sDiluido, string sOrigem, string sPRG)
         {
 
-            String conn01 = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
-            String selectCommand01 = "select * from ARQPRO ";
-            selectCommand01 += " where CODIGO = @codigo and DILUIDO = @diluido and PRG = @prg and ORIGEM = @origem ";
+            String connTinto = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
+            String selectCommand = "select * from ARQPRO ";
+            selectCommand += " where CODIGO = @codigo and DILUIDO = @diluido and PRG = @prg and ORIGEM = @origem ";
 
-            FbConnection sqlCon = new FbConnection(conn01);
+            FbConnection sqlCon = new FbConnection(connTinto);
 
             DataSet resultSet = new DataSet();
             List<ArqPro> lstArq = new List<ArqPro>();
@@ -243,7 +243,7 @@ namespace wsTintometrico.Factory
                 sqlCon.Open();
 
 
-                FbCommand sqlComPro = new FbCommand(selectCommand01, sqlCon)
+                FbCommand sqlComPro = new FbCommand(selectCommand, sqlCon)
                 {
                     CommandTimeout = 120
                 };
@@ -371,10 +371,10 @@ namespace wsTintometrico.Factory
         public DataSet GetArqProDS(string sData)
         {
 
-            String conn01 = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
-            String selectCommand01 = "select * from ARQPRO where ORIGEM = 'FMM' and DTALTEPR >= @data ORDER BY DTALTEPR ";
+            String connTinto = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
+            String selectCommand = "select * from ARQPRO where ORIGEM = 'FMM' and DTALTEPR >= @data ORDER BY DTALTEPR ";
 
-            FbConnection sqlCon = new FbConnection(conn01);
+            FbConnection sqlCon = new FbConnection(connTinto);
 
             
             DataSet resultSet = new DataSet();
@@ -392,7 +392,7 @@ namespace wsTintometrico.Factory
                 sqlCon.Open();
 
 
-                FbCommand sqlComPro = new FbCommand(selectCommand01, sqlCon)
+                FbCommand sqlComPro = new FbCommand(selectCommand, sqlCon)
                 {
                     CommandTimeout = 120
                 };
@@ -428,10 +428,10 @@ namespace wsTintometrico.Factory
         public DateTime GetArqProDataMax()
         {
 
-            String conn01 = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
-            String selectCommand01 = "select MAX(DTALTEPR) as UltimaData from ARQPRO  ";
+            String connTinto = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
+            String selectCommand = "select MAX(DTALTEPR) as UltimaData from ARQPRO  ";
 
-            FbConnection sqlCon = new FbConnection(conn01);
+            FbConnection sqlCon = new FbConnection(connTinto);
 
 
             DataSet resultSet = new DataSet();
@@ -444,7 +444,7 @@ namespace wsTintometrico.Factory
                 sqlCon.Open();
 
 
-                FbCommand sqlComPro = new FbCommand(selectCommand01, sqlCon)
+                FbCommand sqlComPro = new FbCommand(selectCommand, sqlCon)
                 {
                     CommandTimeout = 120
                 };
@@ -482,8 +482,8 @@ namespace wsTintometrico.Factory
         public ArqProCheckSum GetArqProCheckSum(string sCodigo, string sDiluido, string sOrigem, string sPRG, String sCheckSum)
         {
 
-            String conn01 = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
-            String selectCommand01 = "select * from ARQPRO where CODIGO = @codigo and DILUIDO = @diluido and ORIGEM = @origem and PRG = @prg ";
+            String connTinto = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
+            String selectCommand = "select * from ARQPRO where CODIGO = @codigo and DILUIDO = @diluido and ORIGEM = @origem and PRG = @prg ";
 
 
             String sCheckAll = "";
@@ -493,7 +493,7 @@ namespace wsTintometrico.Factory
             decimal quant;
 
 
-            FbConnection sqlCon = new FbConnection(conn01);
+            FbConnection sqlCon = new FbConnection(connTinto);
 
 
             DataSet resultSet = new DataSet();
@@ -506,7 +506,7 @@ namespace wsTintometrico.Factory
                 sqlCon.Open();
 
 
-                FbCommand sqlComPro = new FbCommand(selectCommand01, sqlCon)
+                FbCommand sqlComPro = new FbCommand(selectCommand, sqlCon)
                 {
                     CommandTimeout = 120
                 };
@@ -553,12 +553,12 @@ namespace wsTintometrico.Factory
                     TabArqPro.prg = resultSet.Tables["arqpro"].Rows[0]["PRG"].ToString();
 
 
-                    selectCommand01 = " select CODMAT, QUANT from ARQEPR where CODPRO = @CODIGO and DILUIDO = @DILUIDO ";
-                    selectCommand01 += " and ORIGEM = @ORIGEM and PRG = @PRG ";
-                    selectCommand01 += " order by CODMAT, SEQ";
+                    selectCommand = " select CODMAT, QUANT from ARQEPR where CODPRO = @CODIGO and DILUIDO = @DILUIDO ";
+                    selectCommand += " and ORIGEM = @ORIGEM and PRG = @PRG ";
+                    selectCommand += " order by CODMAT, SEQ";
 
 
-                    sqlComPro = new FbCommand(selectCommand01, sqlCon)
+                    sqlComPro = new FbCommand(selectCommand, sqlCon)
                     {
                         CommandTimeout = 120
                     };
@@ -639,14 +639,14 @@ namespace wsTintometrico.Factory
         public List<ArqProCheckSum> GetArqProCheckSumAll(int iInicial, int iFinal)
         {
 
-            String conn01 = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
-            String selectCommand01 = "select CODIGO, DILUIDO, ORIGEM, PRG, CHECKSUM from ARQPRO ";
-            selectCommand01 += " where exists( select 1 from ARQEPR where ARQPRO.CODIGO = ARQEPR.CODPRO) and  ARQPRO.ORIGEM = 'FMM' order by ARQPRO.CODIGO, ARQPRO.DILUIDO rows @INICIO to @FIM ";
+            String connTinto = ConfigurationManager.ConnectionStrings["TINTO_TESTE"].ConnectionString;
+            String selectCommand = "select CODIGO, DILUIDO, ORIGEM, PRG, CHECKSUM from ARQPRO ";
+            selectCommand += " where exists( select 1 from ARQEPR where ARQPRO.CODIGO = ARQEPR.CODPRO) and  ARQPRO.ORIGEM = 'FMM' order by ARQPRO.CODIGO, ARQPRO.DILUIDO rows @INICIO to @FIM ";
 
 
 
 
-            FbConnection sqlCon = new FbConnection(conn01);
+            FbConnection sqlCon = new FbConnection(connTinto);
 
 
             DataSet resultSet = new DataSet();
@@ -660,7 +660,7 @@ namespace wsTintometrico.Factory
                 sqlCon.Open();
 
 
-                FbCommand sqlComPro = new FbCommand(selectCommand01, sqlCon)
+                FbCommand sqlComPro = new FbCommand(selectCommand, sqlCon)
                 {
                     CommandTimeout = 120
                 };
