@@ -129,7 +129,6 @@ namespace wsTintometrico
                     // Preenche o dataset
                     cust.Fill(dts, "arqpro");
 
-               
             }
             catch (FbException fbe)
             {
@@ -180,7 +179,6 @@ namespace wsTintometrico
                 // Preenche o dataset
                 cust.Fill(dts, "arqpro");
 
-                
             }
             catch (FbException fbe)
             {
@@ -231,7 +229,6 @@ namespace wsTintometrico
                 // Preenche o dataset
                 cust.Fill(dts, "arqpro");
 
-                
             }
             catch (FbException fbe)
             {
@@ -282,7 +279,6 @@ namespace wsTintometrico
                 // Preenche o dataset
                 cust.Fill(dts, "arqmon");
 
-                
             }
             catch (FbException fbe)
             {

@@ -12,7 +12,6 @@ namespace wsTintometrico.Factory
 		public static string CLI = "CLIENTE";
 		public static string ACE = "ACESSO";
 
-
 		public ClientesFactory()
 		{
 		}
@@ -125,7 +124,6 @@ namespace wsTintometrico.Factory
 
 			sConexao = oFuncoes.bancoControleAcessos;
 
-
 			sSql = " select IDCLIENTE, NOME, CNPJ, TELEFONE, EMAIL1, EMAIL2, IDCIDADE, IDPAIS, EMPRESA, CHAVE, ";
 			sSql = sSql + " DATACADASTRO, HORACADASTRO, ";
 			sSql = sSql + " DATAULTIMOACESSO, HORAULTIMOACESSO, OBS, VERSAOBANCO, VERSAOAPP, VERSAOTIN, ATUALIZADO ";
@@ -180,7 +178,6 @@ namespace wsTintometrico.Factory
 					da = new FbDataAdapter(cmd);
 					FbCommandBuilder cb = new FbCommandBuilder(da);
 					da.Fill(dsRetorno, "acessos");
-
 
 					if (dsRetorno.Tables["acessos"].Rows.Count > 0)
 					{
@@ -390,7 +387,6 @@ namespace wsTintometrico.Factory
 
 			sConexao = oFuncoes.bancoControleAcessos;
 
-
 			sSql = " select ID_CLIENTE, CHAVE, ID_LOCAL, NOME_LOCAL, DATA_CADASTRO, HORA_CADASTRO, DATA_ACESSO, ";
 			sSql = sSql + " HORA_ACESSO, VERSAO_SISCOLOR, VERSAO_TINTOMETRICO, VERSAO_BANCO ";
 			sSql = sSql + " from clientes_acessos ";
@@ -422,7 +418,6 @@ namespace wsTintometrico.Factory
 			}
 			FbDataAdapter da = new FbDataAdapter(cmd);
 			FbCommandBuilder cb = new FbCommandBuilder(da);
-
 
 			DataSet dsRetorno = new DataSet();
 			da.Fill(dsRetorno, "acessos");
@@ -486,7 +481,6 @@ namespace wsTintometrico.Factory
 
 			sConexao = oFuncoes.bancoControleAcessos;
 
-
 			sSql = " select ID_CLIENTE, CHAVE, ID_LOCAL, NOME_LOCAL, DATA_CADASTRO, HORA_CADASTRO, DATA_ACESSO, ";
 			sSql = sSql + " HORA_ACESSO, VERSAO_SISCOLOR, VERSAO_TINTOMETRICO, VERSAO_BANCO, SISTEMA, CPU, RESOLUCAO ";
 			sSql = sSql + " from clientes_acessos ";
@@ -518,7 +512,6 @@ namespace wsTintometrico.Factory
 			}
 			FbDataAdapter da = new FbDataAdapter(cmd);
 			FbCommandBuilder cb = new FbCommandBuilder(da);
-
 
 			DataSet dsRetorno = new DataSet();
 			da.Fill(dsRetorno, "acessos");
@@ -601,7 +594,6 @@ namespace wsTintometrico.Factory
 			clsFuncoes oFuncoes = new clsFuncoes();
 
 			sConexao = oFuncoes.bancoControleAcessos;
-
 
 			sSql = " select CHAVE, DATAFORMULAS ";
 			sSql = sSql + " from clientes ";
@@ -753,7 +745,6 @@ namespace wsTintometrico.Factory
 						Size = 150,
 						Value = cliente.EMPRESA,
 					};
-
 
 					FbParameter DATAULTIMOACESSO = new FbParameter("@DATAULTIMOACESSO", FbDbType.Date)
 					{
