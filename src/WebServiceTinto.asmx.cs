@@ -126,6 +126,7 @@ namespace wsTintometrico
                     w.WriteLine(sqe.StackTrace);
                     w.WriteLine(sqe.Message);
                 }
+                throw;
 
             }
             catch (Exception ex)
@@ -136,12 +137,14 @@ namespace wsTintometrico
                     w.WriteLine(ex.StackTrace);
                     w.WriteLine(ex.Message);
                 }
+                throw;
             }
-
-
-            if (connection.State == ConnectionState.Open)
+            finally
             {
-                connection.Close();
+                if (connection.State == ConnectionState.Open)
+                {
+                    connection.Close();
+                }
             }
             connection.Dispose();
             return bytArq;
@@ -193,6 +196,7 @@ namespace wsTintometrico
                     w.WriteLine(sqe.StackTrace);
                     w.WriteLine(sqe.Message);
                 }
+                throw;
 
             }
             catch (Exception ex)
@@ -203,12 +207,14 @@ namespace wsTintometrico
                     w.WriteLine(ex.StackTrace);
                     w.WriteLine(ex.Message);
                 }
+                throw;
             }
-
-
-            if (connection.State == ConnectionState.Open)
+            finally
             {
-                connection.Close();
+                if (connection.State == ConnectionState.Open)
+                {
+                    connection.Close();
+                }
             }
             connection.Dispose();
             return bytArq;
@@ -265,6 +271,7 @@ namespace wsTintometrico
                             w.WriteLine(sqe.StackTrace);
                             w.WriteLine(sqe.Message);
                         }
+                        throw;
 
                     }
                     catch (Exception ex)
@@ -275,13 +282,15 @@ namespace wsTintometrico
                             w.WriteLine(ex.StackTrace);
                             w.WriteLine(ex.Message);
                         }
+                        throw;
                     }
-                
-            
-            if (connection.State == ConnectionState.Open)
-            {
-                connection.Close();
-            }
+                    finally
+                    {
+                        if (connection.State == ConnectionState.Open)
+                        {
+                            connection.Close();
+                        }
+                    }
             connection.Dispose();
             return bytArq;
         }
@@ -334,6 +343,7 @@ namespace wsTintometrico
                     w.WriteLine(sqe.StackTrace);
                     w.WriteLine(sqe.Message);
                 }
+                throw;
 
             }
             catch (Exception ex)
@@ -344,10 +354,14 @@ namespace wsTintometrico
                     w.WriteLine(ex.StackTrace);
                     w.WriteLine(ex.Message);
                 }
+                throw;
             }
-            if (connection.State == ConnectionState.Open)
+            finally
             {
-                connection.Close();
+                if (connection.State == ConnectionState.Open)
+                {
+                    connection.Close();
+                }
             }
             connection.Dispose();
             return bytArq;
@@ -403,6 +417,7 @@ namespace wsTintometrico
                         w.WriteLine(sqe.StackTrace);
                         w.WriteLine(sqe.Message);
                     }
+                    throw;
 
                 }
                 catch (Exception ex)
@@ -413,12 +428,15 @@ namespace wsTintometrico
                         w.WriteLine(ex.StackTrace);
                         w.WriteLine(ex.Message);
                     }
+                    throw;
                 }
-            
-            if (connection.State == ConnectionState.Open)
-            {
-                connection.Close();
-            }
+                finally
+                {
+                    if (connection.State == ConnectionState.Open)
+                    {
+                        connection.Close();
+                    }
+                }
             connection.Dispose();
             return bytArq;
         }
@@ -472,6 +490,7 @@ namespace wsTintometrico
                     w.WriteLine(sqe.StackTrace);
                     w.WriteLine(sqe.Message);
                 }
+                throw;
 
             }
             catch (Exception ex)
@@ -482,10 +501,14 @@ namespace wsTintometrico
                     w.WriteLine(ex.StackTrace);
                     w.WriteLine(ex.Message);
                 }
+                throw;
             }
-            if (connection.State == ConnectionState.Open)
+            finally
             {
-                connection.Close();
+                if (connection.State == ConnectionState.Open)
+                {
+                    connection.Close();
+                }
             }
             connection.Dispose();
             return bytArq;
@@ -539,6 +562,7 @@ namespace wsTintometrico
                     w.WriteLine(sqe.StackTrace);
                     w.WriteLine(sqe.Message);
                 }
+                throw;
 
             }
             catch (Exception ex)
@@ -549,10 +573,14 @@ namespace wsTintometrico
                     w.WriteLine(ex.StackTrace);
                     w.WriteLine(ex.Message);
                 }
+                throw;
             }
-            if (connection.State == ConnectionState.Open)
+            finally
             {
-                connection.Close();
+                if (connection.State == ConnectionState.Open)
+                {
+                    connection.Close();
+                }
             }
             connection.Dispose();
             return bytArq;
@@ -605,6 +633,7 @@ namespace wsTintometrico
                     w.WriteLine(sqe.StackTrace);
                     w.WriteLine(sqe.Message);
                 }
+                throw;
 
             }
             catch (Exception ex)
@@ -615,10 +644,14 @@ namespace wsTintometrico
                     w.WriteLine(ex.StackTrace);
                     w.WriteLine(ex.Message);
                 }
+                throw;
             }
-            if (connection.State == ConnectionState.Open)
+            finally
             {
-                connection.Close();
+                if (connection.State == ConnectionState.Open)
+                {
+                    connection.Close();
+                }
             }
             connection.Dispose();
             return bytArq;

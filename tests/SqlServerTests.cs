@@ -19,6 +19,11 @@ namespace wsTintometrico.Tests
             // a conexão volta ao pool do SqlClient e serve às chamadas seguintes
             Assert.Equal(new byte[] { 0x00, 0xFF, 0x10, 0x20, 0x41, 0x42 }, Convert.FromBase64String(SemConexaoAberta(1433, () => Tinto("downloadTintometricoSQLServer")).Value));
             Assert.Equal(new byte[] { 0x99 }, Convert.FromBase64String(SemConexaoAberta(1433, () => Tinto("downloadSiscolorSQL")).Value));
+
+            // linha sem os bytes: erro para o cliente, não um arquivo vazio
+            SqlServer("tintometrico", "update arquivos set arquivo = NULL");
+            SemConexaoAberta(1433, () => Assert.ThrowsAny<Exception>(() => Tinto("downloadTintometricoSQLServer")));
+            SemConexaoAberta(1433, () => Assert.ThrowsAny<Exception>(() => Tinto("downloadSiscolorSQL")));
         }
 
         [Fact]

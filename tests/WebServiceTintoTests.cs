@@ -38,6 +38,17 @@ namespace wsTintometrico.Tests
         }
 
         [Fact]
+        public void Download_de_linha_sem_arquivo_e_erro_e_nao_deixa_conexao_aberta()
+        {
+            Firebird("ARQUIVOS", "delete from ARQUIVOS");
+            for (int c = 1; c <= 6; c++)
+                Firebird("ARQUIVOS", "insert into ARQUIVOS (CODIGO, NOME) values (" + c + ", 'sem arquivo')");
+
+            foreach (var metodo in new[] { "downloadTintometrico", "downloadSiscolor", "downloadAnyDesk", "downloadTeamViewer", "downloadInformacaoVersao", "downloadHelpTintometrico" })
+                SemConexaoAberta(3050, () => Assert.ThrowsAny<Exception>(() => Tinto(metodo)));
+        }
+
+        [Fact]
         public void GetInfoArquivo_traz_os_bytes_so_na_forma_C()
         {
             Firebird("ARQUIVOS", "delete from ARQUIVOS");
