@@ -94,6 +94,7 @@ namespace wsTintometrico
                     outfile.WriteLine(ex.StackTrace);
                     outfile.WriteLine(ex.Message);
                 }
+                throw;
             }
             catch (Exception ex)
             {
@@ -103,6 +104,7 @@ namespace wsTintometrico
                     outfile.WriteLine(ex.StackTrace);
                     outfile.WriteLine(ex.Message);
                 }
+                throw;
             }
             finally
             {
@@ -316,6 +318,7 @@ namespace wsTintometrico
                     outfile.WriteLine(ex.StackTrace);
                     outfile.WriteLine(ex.Message);
                 }
+                throw;
             }
             catch (Exception ex)
             {
@@ -325,6 +328,7 @@ namespace wsTintometrico
                     outfile.WriteLine(ex.StackTrace);
                     outfile.WriteLine(ex.Message);
                 }
+                throw;
             }
             finally
             {
@@ -384,6 +388,7 @@ namespace wsTintometrico
                     outfile.WriteLine(ex.StackTrace);
                     outfile.WriteLine(ex.Message);
                 }
+                throw;
             }
             catch (Exception ex)
             {
@@ -393,6 +398,7 @@ namespace wsTintometrico
                     outfile.WriteLine(ex.StackTrace);
                     outfile.WriteLine(ex.Message);
                 }
+                throw;
             }
             finally
             {
@@ -505,6 +511,7 @@ namespace wsTintometrico
                     outfile.WriteLine(ex.StackTrace);
                     outfile.WriteLine(ex.Message);
                 }
+                throw;
             }
             catch (Exception ex)
             {
@@ -514,6 +521,7 @@ namespace wsTintometrico
                     outfile.WriteLine(ex.StackTrace);
                     outfile.WriteLine(ex.Message);
                 }
+                throw;
             }
             finally
             {
@@ -550,6 +558,7 @@ namespace wsTintometrico
                     outfile.WriteLine(ex.StackTrace);
                     outfile.WriteLine(ex.Message);
                 }
+                throw;
             }
             catch (Exception ex)
             {
@@ -559,6 +568,7 @@ namespace wsTintometrico
                     outfile.WriteLine(ex.StackTrace);
                     outfile.WriteLine(ex.Message);
                 }
+                throw;
             }
             finally
             {
@@ -594,6 +604,7 @@ namespace wsTintometrico
                     outfile.WriteLine(ex.StackTrace);
                     outfile.WriteLine(ex.Message);
                 }
+                throw;
             }
             catch (Exception ex)
             {
@@ -603,6 +614,7 @@ namespace wsTintometrico
                     outfile.WriteLine(ex.StackTrace);
                     outfile.WriteLine(ex.Message);
                 }
+                throw;
             }
             finally
             {
@@ -650,12 +662,13 @@ namespace wsTintometrico
             }
             catch (Exception ex)
             {
-                using (StreamWriter outfile = new StreamWriter(@"C:\fontes\New folder\error.log", true))
+                using (StreamWriter outfile = new StreamWriter("error.log", true))
                 {
                     outfile.WriteLine("<-------- SQLException -------->");
                     outfile.WriteLine(ex.StackTrace);
                     outfile.WriteLine(ex.Message);
                 }
+                throw;
             }
             finally
             {

@@ -54,6 +54,10 @@ namespace wsTintometrico.Tests
             Assert.Equal("2026-02-06", ((System.DateTime)Coluna("CLIENTES_ACESSOS", "DATA_ACESSO", "ID_LOCAL = 'HD1'")).ToString("yyyy-MM-dd"));
             Assert.Equal(new System.TimeSpan(13, 14, 15), Coluna("CLIENTES_ACESSOS", "HORA_ACESSO", "ID_LOCAL = 'HD1'"));
             Assert.Equal(new System.TimeSpan(13, 14, 15), Coluna("CLIENTES", "HORAULTIMOACESSO", "CHAVE = 'K1'"));
+
+            // sem o id do local, atualiza o acesso já gravado da chave e mantém o seu ID_LOCAL
+            Assert.Equal("true", Acesso("K1", "", "Loja", "07/02/2026", "08:00:00").Value);
+            Assert.Equal("HD1|Loja", Consulta("controleacesso", "select ID_LOCAL || '|' || NOME_LOCAL from CLIENTES_ACESSOS"));
         }
 
         [Fact]
@@ -79,6 +83,12 @@ namespace wsTintometrico.Tests
 
             var acesso = "select VERSAO_SISCOLOR || '|' || VERSAO_TINTOMETRICO || '|' || VERSAO_BANCO || '|' || SISTEMA || '|' || CPU || '|' || coalesce(RESOLUCAO, '-') from CLIENTES_ACESSOS";
             Assert.Equal("1.3|3.4|5.6|Windows 10|i5|-", Consulta("controleacesso", acesso));
+
+            Assert.Equal("true", Atualiza("SetVersao", ("sChave", "K1"), ("sIdHD", ""), ("sSisColor", "1.4"), ("sTintometrico", ""), ("sBanco", "")).Value);
+            Assert.Equal("true", Atualiza("setVersaoSis", ("sChave", "K1"), ("sIdHD", ""), ("sSisColor", "1.4"), ("sTintometrico", "3.5"),
+                ("sBanco", ""), ("sSis", "Windows 11"), ("sCpu", "i7"), ("sRes", "")).Value);
+            Assert.Equal("1.4|3.5|5.6|Windows 11|i7|-", Consulta("controleacesso", acesso));
+            Assert.Equal("HD1", Coluna("CLIENTES_ACESSOS", "ID_LOCAL", "CHAVE = 'K1'"));
         }
 
         [Fact]

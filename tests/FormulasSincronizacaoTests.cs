@@ -36,6 +36,10 @@ namespace wsTintometrico.Tests
             Assert.Equal(new[] { "F2" }, Coluna(Atualiza("GetARQPRODS", ("sData", "15/02/2026")), "CODIGO"));
             Assert.Equal(new[] { "F2" }, Coluna(XElement.Parse(Atualiza("GetARQPROXML", ("sData", "15/02/2026")).Value), "CODIGO"));
             Assert.Equal("2026-03-05T10:00:00", Atualiza("GetARQPRODATAMAX").Value);
+
+            // sem formulas, MAX(DTALTEPR) vem nulo: a data padrão, não um erro
+            Firebird("TINTO_TESTE", "delete from ARQPRO");
+            Assert.Equal("0001-01-01T00:00:00", Atualiza("GetARQPRODATAMAX").Value);
         }
 
         [Fact]
@@ -75,6 +79,10 @@ namespace wsTintometrico.Tests
             Assert.Equal(new[] { "F4", "F5" }, Codigos(Atualiza("GetARQPROParcial", ("iValInicial", 3), ("iValFinal", 1), ("origem", "FMM"))));
             Assert.Equal("2", Atualiza("GetCountARQPRO").Value);
             Assert.Equal("4", Atualiza("GetCountARQEPR").Value);
+
+            // uma formula sem DATACAD: erro para o cliente, não uma página truncada
+            Firebird("TINTO_TESTE", "update ARQPRO set DATACAD = null where CODIGO = 'F4'");
+            Assert.ThrowsAny<Exception>(() => Atualiza("GetARQPROParcial", ("iValInicial", 1), ("iValFinal", 10), ("origem", "FMM")));
         }
 
         [Fact]

@@ -454,7 +454,7 @@ namespace wsTintometrico.Factory
                 adapPro.Fill(resultSet, "arqpro");
 
 
-                if (resultSet.Tables["arqpro"].Rows.Count > 0)
+                if (resultSet.Tables["arqpro"].Rows.Count > 0 && resultSet.Tables["arqpro"].Rows[0]["UltimaData"] != DBNull.Value)
                   {
 
                     UltimaData = DateTime.Parse(resultSet.Tables["arqpro"].Rows[0]["UltimaData"].ToString());

@@ -191,7 +191,7 @@ namespace wsTintometrico.Factory
 														" AND CHAVE = @chave and ID_LOCAL = @idLocal ");
 
 						da.UpdateCommand.Parameters.Add("@chave", FbDbType.VarChar, 150, "CHAVE");
-						da.UpdateCommand.Parameters.Add("@idLocal", FbDbType.VarChar, 30, "ID_LOCAL");
+						da.UpdateCommand.Parameters.Add("@idLocal", FbDbType.VarChar, 30, "ID_LOCAL").SourceVersion = DataRowVersion.Original;
 						da.UpdateCommand.Parameters.Add("@idCliente", FbDbType.Integer, 0, "ID_CLIENTE");
 						da.UpdateCommand.Parameters.Add("@nomeLocal", FbDbType.VarChar, 30, "NOME_LOCAL");
 						da.UpdateCommand.Parameters.Add("@dataAcesso", FbDbType.Date, 0, "DATA_ACESSO");
@@ -442,7 +442,7 @@ namespace wsTintometrico.Factory
 
 				sSqlUpdate = sSqlUpdate + " WHERE CHAVE = @chave AND ID_LOCAL = @idLocal  ";
 
-				da.UpdateCommand.Parameters.Add("@idLocal", FbDbType.VarChar, 30, "ID_LOCAL");
+				da.UpdateCommand.Parameters.Add("@idLocal", FbDbType.VarChar, 30, "ID_LOCAL").SourceVersion = DataRowVersion.Original;
 				da.UpdateCommand.Parameters.Add("@chave", FbDbType.VarChar, 150, "CHAVE");
 
 				da.UpdateCommand.CommandText = sSqlUpdate;
@@ -552,7 +552,7 @@ namespace wsTintometrico.Factory
 				sSqlUpdate = sSqlUpdate + " WHERE CHAVE = @chave AND ID_LOCAL = @idLocal  ";
 
 
-				da.UpdateCommand.Parameters.Add("@idLocal", FbDbType.VarChar, 30, "ID_LOCAL");
+				da.UpdateCommand.Parameters.Add("@idLocal", FbDbType.VarChar, 30, "ID_LOCAL").SourceVersion = DataRowVersion.Original;
 				da.UpdateCommand.Parameters.Add("@chave", FbDbType.VarChar, 150, "CHAVE");
 
 				da.UpdateCommand.CommandText = sSqlUpdate;
@@ -971,57 +971,61 @@ namespace wsTintometrico.Factory
 
 			FbConnection oCon = new FbConnection(sConexao);
 			oCon.Open();
-
-
-			sSql = " select count(*) as ANDAMENTO from CLIENTES where VER_INTEGRIDADE = 'Sim' ";
-
-
-			FbCommand cmd = new FbCommand(sSql, oCon);
-
-			cmd.CommandTimeout = 120;
-			FbDataAdapter da = new FbDataAdapter(cmd);
-			FbCommandBuilder cb = new FbCommandBuilder(da);
-
-			DataSet dsRetorno = new DataSet();
-			da.Fill(dsRetorno, "clientes");
-
-			if (dsRetorno.Tables["clientes"].Rows.Count > 0)
+			try
 			{
-				if (int.Parse(dsRetorno.Tables["clientes"].Rows[0]["ANDAMENTO"].ToString()) <= 20)
+				sSql = " select count(*) as ANDAMENTO from CLIENTES where VER_INTEGRIDADE = 'Sim' ";
+
+
+				FbCommand cmd = new FbCommand(sSql, oCon);
+
+				cmd.CommandTimeout = 120;
+				FbDataAdapter da = new FbDataAdapter(cmd);
+				FbCommandBuilder cb = new FbCommandBuilder(da);
+
+				DataSet dsRetorno = new DataSet();
+				da.Fill(dsRetorno, "clientes");
+
+				if (dsRetorno.Tables["clientes"].Rows.Count > 0)
 				{
-					sSql = " select VER_INTEGRIDADE from CLIENTES where CHAVE = @CHAVE ";
-
-					cmd = new FbCommand(sSql, oCon);
-
-					cmd.CommandTimeout = 120;
-					FbParameter pCHAVE = new FbParameter("@CHAVE", FbDbType.VarChar)
+					if (int.Parse(dsRetorno.Tables["clientes"].Rows[0]["ANDAMENTO"].ToString()) <= 20)
 					{
-						Size = 150,
-						Value = sChave
-					};
-					cmd.Parameters.Add(pCHAVE);
-					da = new FbDataAdapter(cmd);
-					cb = new FbCommandBuilder(da);
+						sSql = " select VER_INTEGRIDADE from CLIENTES where CHAVE = @CHAVE ";
 
-					dsRetorno = new DataSet();
-					bRetorno = false;
-					da.Fill(dsRetorno, "clientesVer");
+						cmd = new FbCommand(sSql, oCon);
 
-					if (dsRetorno.Tables["clientesVer"].Rows.Count > 0)
-					{
-						if (dsRetorno.Tables["clientesVer"].Rows[0]["VER_INTEGRIDADE"].ToString() == "Sim")
+						cmd.CommandTimeout = 120;
+						FbParameter pCHAVE = new FbParameter("@CHAVE", FbDbType.VarChar)
 						{
-							bRetorno = true;
-							SetVerIntegridade(sChave);
+							Size = 150,
+							Value = sChave
+						};
+						cmd.Parameters.Add(pCHAVE);
+						da = new FbDataAdapter(cmd);
+						cb = new FbCommandBuilder(da);
+
+						dsRetorno = new DataSet();
+						bRetorno = false;
+						da.Fill(dsRetorno, "clientesVer");
+
+						if (dsRetorno.Tables["clientesVer"].Rows.Count > 0)
+						{
+							if (dsRetorno.Tables["clientesVer"].Rows[0]["VER_INTEGRIDADE"].ToString() == "Sim")
+							{
+								bRetorno = true;
+								SetVerIntegridade(sChave);
+							}
 						}
 					}
 				}
 			}
-			if (oCon.State == ConnectionState.Open)
+			finally
 			{
-				oCon.Close();
+				if (oCon.State == ConnectionState.Open)
+				{
+					oCon.Close();
+				}
+				oCon.Dispose();
 			}
-			oCon.Dispose();
 			return bRetorno;
 		}
 
@@ -1035,24 +1039,28 @@ namespace wsTintometrico.Factory
 
 			FbConnection oCon = new FbConnection(sConexao);
 			oCon.Open();
-
-
-			sSql = " update CLIENTES set VER_INTEGRIDADE = 'Não' where CHAVE = @CHAVE";
-
-			FbCommand cmd = new FbCommand(sSql, oCon);
-			cmd.CommandTimeout = 120;
-
-			FbParameter pCHAVE = new FbParameter("@CHAVE", FbDbType.VarChar)
+			try
 			{
-				Size = 150,
-				Value = sChave
-			};
+				sSql = " update CLIENTES set VER_INTEGRIDADE = 'Não' where CHAVE = @CHAVE";
 
-			cmd.Parameters.Add(pCHAVE);
+				FbCommand cmd = new FbCommand(sSql, oCon);
+				cmd.CommandTimeout = 120;
 
-			cmd.ExecuteNonQuery();
+				FbParameter pCHAVE = new FbParameter("@CHAVE", FbDbType.VarChar)
+				{
+					Size = 150,
+					Value = sChave
+				};
 
-			oCon.Close();
+				cmd.Parameters.Add(pCHAVE);
+
+				cmd.ExecuteNonQuery();
+			}
+			finally
+			{
+				oCon.Close();
+				oCon.Dispose();
+			}
 
 		}
 
