@@ -481,6 +481,7 @@ namespace wsTintometrico
                     File.WriteLine(fbe.StackTrace);
                     File.WriteLine(fbe.Message);
                 }
+                throw;
             }
             catch (Exception se)
             {
@@ -490,10 +491,14 @@ namespace wsTintometrico
                     File.WriteLine(se.StackTrace);
                     File.WriteLine(se.Message);
                 }
+                throw;
             }
-            if (myConnection.State == ConnectionState.Open)
+            finally
             {
-                myConnection.Close();
+                if (myConnection.State == ConnectionState.Open)
+                {
+                    myConnection.Close();
+                }
             }
             // Libero os recursos da conexão, colocando-os de volta o Connection Pool para uma possível nova requisição
             myConnection.Dispose();

@@ -142,6 +142,8 @@ namespace wsTintometrico
 
                 FbDataAdapter da = new FbDataAdapter(cmd);
                 da.Fill(ds, "densidade");
+                da.Dispose();
+                cmd.Dispose();
 
                 if (ds.Tables["densidade"].Rows.Count > 0)
                 {
@@ -162,6 +164,8 @@ namespace wsTintometrico
 
                 da = new FbDataAdapter(cmd);
                 da.Fill(ds, "individual");
+                da.Dispose();
+                cmd.Dispose();
 
                 if (ds.Tables["individual"].Rows.Count > 0)
                 {
@@ -186,6 +190,7 @@ namespace wsTintometrico
 
 
                 }
+                throw;
 
             }
             catch (Exception e)
@@ -202,12 +207,15 @@ namespace wsTintometrico
 
 
                 }
+                throw;
 
             }
-
-            if (cn.State == ConnectionState.Open)
+            finally
             {
-                cn.Close();
+                if (cn.State == ConnectionState.Open)
+                {
+                    cn.Close();
+                }
             }
 
             cn.Dispose();

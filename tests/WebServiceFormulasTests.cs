@@ -82,6 +82,10 @@ namespace wsTintometrico.Tests
             // cobertura 100% e 50%: 60 e 80 partes; densidade 100 / (60/1 + 80/2) = 1
             Assert.Equal(new[] { ("B1", 600f, 600f, 60f), ("B2", 800f, 400f, 40f), ("Total", 1400f, 1000f, 100f) },
                 Estrutura("F300", "1", "2", "3"));
+
+            // base com densidade 0: a fração de densidade falha no banco e o cliente recebe o erro, não quantidades zeradas
+            Firebird("TINTO_TESTE", "update ARQPRO set DENSIDADE = 0 where CODIGO = 'B1'");
+            SemConexaoAberta(3050, () => Assert.ThrowsAny<System.Exception>(() => Estrutura("F300", "1", "2", "3")));
         }
     }
 }
