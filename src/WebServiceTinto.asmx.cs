@@ -271,7 +271,6 @@ namespace wsTintometrico
                             w.WriteLine(sqe.StackTrace);
                             w.WriteLine(sqe.Message);
                         }
-                        throw;
 
                     }
                     catch (Exception ex)
@@ -343,7 +342,6 @@ namespace wsTintometrico
                     w.WriteLine(sqe.StackTrace);
                     w.WriteLine(sqe.Message);
                 }
-                throw;
 
             }
             catch (Exception ex)
@@ -417,7 +415,6 @@ namespace wsTintometrico
                         w.WriteLine(sqe.StackTrace);
                         w.WriteLine(sqe.Message);
                     }
-                    throw;
 
                 }
                 catch (Exception ex)
@@ -490,7 +487,6 @@ namespace wsTintometrico
                     w.WriteLine(sqe.StackTrace);
                     w.WriteLine(sqe.Message);
                 }
-                throw;
 
             }
             catch (Exception ex)
@@ -562,7 +558,6 @@ namespace wsTintometrico
                     w.WriteLine(sqe.StackTrace);
                     w.WriteLine(sqe.Message);
                 }
-                throw;
 
             }
             catch (Exception ex)
@@ -633,7 +628,6 @@ namespace wsTintometrico
                     w.WriteLine(sqe.StackTrace);
                     w.WriteLine(sqe.Message);
                 }
-                throw;
 
             }
             catch (Exception ex)
